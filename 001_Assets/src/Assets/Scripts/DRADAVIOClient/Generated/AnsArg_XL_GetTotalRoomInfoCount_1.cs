@@ -1,0 +1,91 @@
+using System;
+using System.Net;
+using System.IO;
+using XDR.Translator;
+
+namespace DRADAVIO.Client._XRPCArgs
+{
+    internal sealed class AnsArg_XL_GetTotalRoomInfoCount_1: XRPC.IMessage
+    {
+        public const int nMsgID = 265338602;
+        private bool bSubMessageFlag;
+
+        public int errCode;
+        public uint rooms;
+
+        public AnsArg_XL_GetTotalRoomInfoCount_1()
+        {
+            bSubMessageFlag = true;
+        }
+
+        public int GetID()
+        {
+            return nMsgID;
+        }
+
+        public override string GetName()
+        {
+            return "AnsArg_XL_GetTotalRoomInfoCount_1";
+        }
+
+        public override int GetLength()
+        {
+            int count = 0;
+
+            if(!bSubMessageFlag)
+            {
+                count += Serializer.GetIntLength(nMsgID);
+            }
+            count += Serializer.GetIntLength(errCode);
+            count += Serializer.GetUIntLength(rooms);
+
+            return count;
+        }
+
+        public override void Save(BinaryWriter stream)
+        {
+            if(!bSubMessageFlag)
+            {
+                stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
+            }
+            Serializer.SaveInt(stream, errCode);
+            Serializer.SaveUInt(stream, rooms);
+        }
+
+        public override void Load(BinaryReader stream)
+        {
+            if(!bSubMessageFlag)
+            {
+                Int32 nMsgIDVal = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+                if(nMsgIDVal != nMsgID)
+                {
+                    throw new XDR.XDRException("AnsArg_XL_GetTotalRoomInfoCount_1.Load() - Invalid message identifier");
+                }
+            }
+            errCode = Serializer.LoadInt(stream);
+            rooms = Serializer.LoadUInt(stream);
+
+        }
+
+        ///<summary>
+        ///Set the flag that governs whether or not this message will save/restore its unique message identifier.
+        ///For instance, the first message in an XRPC query and the last message in an XRPC answer would not
+        ///send their identifiers, since they are fully determined by the XRPC alone.  However, any other
+        ///messages in the XRPC would not have such determinism, and thus would send their identifiers.
+        ///@param bSubMessageFlag Whether or not to suppress the sending of the unique identifier for this message.
+        ///</summary>
+        public void SetSubMessageFlag(Boolean bSubMessageFlag)
+        {
+            this.bSubMessageFlag = bSubMessageFlag;
+        }
+
+        ///<summary>
+        ///@return Returns whether or not this message will transmit is unique message identifier.
+        ///</summary>
+        public Boolean GetSubMessageFlag()
+        {
+            return bSubMessageFlag;
+        }
+
+    }
+}

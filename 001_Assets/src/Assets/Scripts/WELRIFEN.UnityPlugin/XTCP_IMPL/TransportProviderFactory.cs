@@ -1,0 +1,23 @@
+namespace WELRIFEN
+{
+    using Common;
+
+    internal class TransportProviderFactory
+    {
+        public TransportProviderFactory()
+        {
+
+        }
+
+        internal static ITransportProvider CreateTransportProvider(TransportType type, SingletonManager singletonInstance)
+        {
+            switch (type)
+            {
+                case TransportType.TT_TCP:
+                    return new TcpTransportProvider(singletonInstance);
+            }
+
+            return null;
+        }
+    }
+}

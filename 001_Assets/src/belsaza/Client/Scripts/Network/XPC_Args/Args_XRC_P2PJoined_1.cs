@@ -1,0 +1,74 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.IO;
+using XDR;
+using XDR.Translator;
+
+namespace DRADAVIO.Client._XRPCArgs
+{
+	sealed class Args_XRC_P2PJoined_1 : IMessage
+	{
+		public const int nMsgID = 223184554;
+		
+		private bool bSubMessageFlag;
+		public ulong userNo;
+		public uint p2pWelrifenId;
+		
+		public Args_XRC_P2PJoined_1()
+		{
+			this.bSubMessageFlag = true;
+		}
+		//method
+		public override int GetID()
+		{
+			return Args_XRC_P2PJoined_1.nMsgID;
+		}
+		public override String GetName()
+		{
+			return "Args_XRC_P2PJoined_1";
+		}
+		
+		public override int GetLength()
+		{
+			int ret = 0;
+			if( this.bSubMessageFlag == false )
+			{
+				ret += Serializer.GetIntLength( Args_XRC_P2PJoined_1.nMsgID );
+			}
+			ret += Serializer.GetULongLength( this.userNo );
+			ret += Serializer.GetUIntLength( this.p2pWelrifenId );
+			return ret;
+		}
+		public override void Save(BinaryWriter stream)
+		{
+			if( this.bSubMessageFlag == false )
+			{
+				stream.Write( IPAddress.HostToNetworkOrder( Args_XRC_P2PJoined_1.nMsgID ) );
+			}
+			Serializer.SaveULong( stream,this.userNo );
+			Serializer.SaveUInt( stream,this.p2pWelrifenId );
+		}
+		public override void Load(BinaryReader stream)
+		{
+			if( this.bSubMessageFlag == false )
+			{
+				int _nMsgID = IPAddress.NetworkToHostOrder( stream.ReadInt32() );
+				if( _nMsgID != Args_XRC_P2PJoined_1.nMsgID )
+				{
+					throw new XDR.XDRException("Args_XRC_P2PJoined_1.Load() - Invalid message identifier");
+				}
+			}
+			this.userNo = Serializer.LoadULong( stream);
+			this.p2pWelrifenId = Serializer.LoadUInt( stream);
+		}
+		public override void SetSubMessageFlag( bool bSubMessageFlag )
+		{
+			this.bSubMessageFlag = bSubMessageFlag;
+		}
+		public override bool GetSubMessageFlag()
+		{
+			return this.bSubMessageFlag;
+		}
+	}
+}
