@@ -27,10 +27,14 @@ namespace UnityEngine
 					Invoke(b, "Start");
 				}
 			}
-			foreach(var name in new[] { "Update", "LateUpdate", "OnGUI" }) {
+			foreach(var name in new[] { "Update", "Coroutines", "LateUpdate", "OnGUI" }) {
 				foreach(var b in live) {
 					if(Runs(b) && b._started) {
-						Invoke(b, name);
+						if(name == "Coroutines") {
+							b.StepCoroutines();
+						} else {
+							Invoke(b, name);
+						}
 					}
 				}
 			}
