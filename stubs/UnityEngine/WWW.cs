@@ -60,8 +60,11 @@ namespace UnityEngine
 			} catch(Exception e) {
 				_error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
+			Fetched();
 			_isDone = true;
 		}
+
+		partial void Fetched();
 
 		public bool isDone { get { return _isDone; } }
 		public float progress { get { return _isDone ? 1f : 0f; } }
