@@ -150,9 +150,10 @@ namespace UnityEngine
 				return;
 			}
 			try {
-				method.Invoke(b, null);
-			} catch(TargetInvocationException e) {
-				Debug.LogException(e.InnerException);
+				// called as a delegate, so that an exception's stack trace holds the script's frames only, the same at every call
+				((Action)method.CreateDelegate(typeof(Action), b))();
+			} catch(Exception e) {
+				Debug.LogException(e);
 			}
 		}
 

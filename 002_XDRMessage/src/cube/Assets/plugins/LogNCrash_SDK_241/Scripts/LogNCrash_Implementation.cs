@@ -221,7 +221,7 @@ namespace Toast.LogNCrash.Implementation
 				return false;
 			}
 			Instance.isInitializing = true;
-			PerformanceURL = getNetworkInsight("http://setting-logncrash.cloud.toast.com"); // network insignt setting api
+			PerformanceURL = getNetworkInsight(LogNCrashSettings.GetterSettingUri); // network insignt setting api
 			StartCoroutine(Instance.getPerformanceList(PerformanceURL)); // network insight
 			return true;
 			
@@ -230,7 +230,7 @@ namespace Toast.LogNCrash.Implementation
 		private static void onUnresolvedExceptionHandler(object sender, UnhandledExceptionEventArgs args) {
 			if(args == null || args.ExceptionObject == null)
 				return;
-			if(args.ExceptionObject.GetType() != typeof(System.Exception))
+			if(!(args.ExceptionObject is System.Exception))
 				return;
 			
 			System.Exception exe = (System.Exception)args.ExceptionObject;
