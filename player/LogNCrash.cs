@@ -27,14 +27,7 @@ static partial class Program
 			"Handled Info", "Handled warn", "Handled error", "Handled fatal", "Handled debug" }) {
 			Console.WriteLine("-- click " + label);
 			GUI.Click(label);
-			PlayerLoop.FramesUntil(() => server.Logs.Count > seen && LogNCrashManager.Instance.isInitialized, 100);
-			PlayerLoop.FramesUntil(() => false, 5);
-			var logs = server.Logs;
-			for(; seen < logs.Count; ++seen) {
-				var log = logs[seen];
-				Console.WriteLine("collector got: " + log["logLevel"] + " " + log["logType"] + " \"" + log["body"] + "\""
-					+ (log["AddCustomField"] != null ? " AddCustomField=" + log["AddCustomField"] : ""));
-			}
+			seen = PrintReceived(server, seen);
 		}
 
 		Console.WriteLine("-- collector stopped, device offline; click SendMessage");
@@ -45,7 +38,30 @@ static partial class Program
 		foreach(var file in Directory.GetFiles(Application.persistentDataPath, "temporary_log_*.tmp")) {
 			Console.WriteLine("queued in " + Path.GetFileName(file) + ": " + File.ReadAllText(file).Trim());
 		}
+
+		Console.WriteLine("-- collector back, device online; click Init: the queue is sent");
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		server = new LogNCrashServer(Path.Combine(AppContext.BaseDirectory, "logsconf.json"));
+		LogNCrashSettings.Uri = server.Url;
+		LogNCrashSettings.SettingUri = server.Url;
+		GUI.Click("Init");
+		PrintReceived(server, 0);
+		Console.WriteLine("queue files left: " + Directory.GetFiles(Application.persistentDataPath, "temporary_log_*.tmp").Length);
+		server.Dispose();
 		PlayerLoop.Clear();
+	}
+
+	// Runs frames until the collector holds more than the logs seen (or a while), prints the new ones; returns the count.
+	static int PrintReceived(LogNCrashServer server, int seen)
+	{
+		PlayerLoop.FramesUntil(() => server.Logs.Count > seen && LogNCrashManager.Instance.isInitialized, 100);
+		PlayerLoop.FramesUntil(() => false, 20);
+		var logs = server.Logs;
+		for(; seen < logs.Count; ++seen) {
+			var log = logs[seen];
+			Console.WriteLine("collector got: " + log["logLevel"] + " " + log["logType"] + " \"" + log["body"] + "\""
+				+ (log["AddCustomField"] != null ? " AddCustomField=" + log["AddCustomField"] : ""));
+		}
+		return seen;
 	}
 }
