@@ -9,6 +9,7 @@ static partial class Program
 	{
 		MapLoaderScene();
 		DownloadScene();
+		LogNCrashScene();
 	}
 
 	// A scene object carrying MapLoader, and the prefab its path names in Resources.
