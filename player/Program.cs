@@ -3,11 +3,12 @@
 using System;
 using UnityEngine;
 
-static class Program
+static partial class Program
 {
 	static void Main()
 	{
 		MapLoaderScene();
+		PatchScene();
 	}
 
 	// A scene object carrying MapLoader, and the prefab its path names in Resources.

@@ -1000,11 +1000,9 @@ public class PatchUI : MonoBehaviour
 		
 		_hit = _hit2;
 		
-		for (int i = 0; i < PatchBehaviour._preupdaters.Count; ) {
-			if (PatchBehaviour._preupdaters[i].MoveNext())
-				i++;
-			else
-				PatchBehaviour._preupdaters.RemoveAt(i);
+		for (int i = 0; i < PatchBehaviour._preupdaters.Count; i++) {
+			if (PatchBehaviour._preupdaters[i] != null && !PatchBehaviour._preupdaters[i].MoveNext())
+				PatchBehaviour._preupdaters[i] = null;
 		}
 		
 		List<MouseInput> inputs = new List<MouseInput>();
@@ -1372,7 +1370,7 @@ public class PatchUI : MonoBehaviour
 			if (!cancel && capture._bounds.Contains(pos)) {
 				c._value = 1f - c._value;
 				
-				c._state = (c._value != 0f) ? PatchBehaviour.Frame.State.Pressed : PatchBehaviour.Frame.State.Normal;
+				c._state = (c._value != 0f) ? PatchBehaviour.Frame.State.Selected : PatchBehaviour.Frame.State.Normal;
 				
 				if (null != patcher) {
 					patcher.InvalidateControl(c);
@@ -1381,7 +1379,7 @@ public class PatchUI : MonoBehaviour
 				FireEvent(PatchUI.Handler.OnChange, capture._group, c);
 				FireEvent(PatchUI.Handler.OnClick, capture._group, c);
 			} else {
-				c._state = (c._value != 0f) ? PatchBehaviour.Frame.State.Pressed : PatchBehaviour.Frame.State.Normal;
+				c._state = (c._value != 0f) ? PatchBehaviour.Frame.State.Selected : PatchBehaviour.Frame.State.Normal;
 				
 				if (null != patcher) {
 					patcher.InvalidateControl(c);

@@ -648,7 +648,7 @@ public class PatchBehaviour : MonoBehaviour
 	}
 	public static void StopPreupdater(int preupdater)
 	{
-		_preupdaters.RemoveAt(preupdater);
+		_preupdaters[preupdater] = null;
 	}
 	
 	public static void MultiplyColor32(ref Color32 color, Color32 c)

@@ -258,10 +258,12 @@ public class PatchForms
 						{
 							switch (stag)
 							{
-								case HeightTag:
-								case HeightTag0:
 								case BoldTag:
 								case BoldTag0:
+									bold = font._bold;
+									goto case HeightTag;
+								case HeightTag:
+								case HeightTag0:
 								case LeftTag:
 								case LeftTag0:
 								case CenterTag:

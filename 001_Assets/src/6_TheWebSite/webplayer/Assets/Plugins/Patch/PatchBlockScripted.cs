@@ -404,7 +404,7 @@ public class PatchBlock: PatchBehaviour {
             }
             return _worker.StringForKey(_text);
         } set {
-            _string = 0;
+            _string = (value.Length > 0) ? 0 : -1;
             _text = value;
         } }
 

@@ -173,7 +173,7 @@ public class UIHolyEvolution : UIBasePopup
 		Vector3 offset = new Vector3(0f, -78f, -30f);
 		_wooparooModel = UIStrengthen.Create3DWooparoo(_blockMainUI, _selectWooparooGameData, _3DObjectShader, offset);
 		
-		_frameSlot._state = PatchBlock.Frame.State.Show;
+		_frameSlot._state = PatchBlock.Frame.State.Normal;
 		_blockMainUI.InvalidateControl(_frameSlot);
 		_wooparooLevel.text = _selectWooparooGameData._level.ToString();
 		_wooparooName.text = _selectWooparooGameData._name ?? string.Empty;
@@ -232,7 +232,7 @@ public class UIHolyEvolution : UIBasePopup
 	/// <param name="wooSerial">우파루 종류</param>
 	private void FillQuiz(PatchBlock block, List<PatchBlock.Sprite> frameList, ushort wooSerial) 
 	{
-		_btnHolyEvolution._state = PatchBlock.Frame.State.Disable;
+		_btnHolyEvolution._state = PatchBlock.Frame.State.Disabled;
 		_blockMainUI.InvalidateControl(_btnHolyEvolution);
 
 		// 퀴즈 가져오기
@@ -283,7 +283,7 @@ public class UIHolyEvolution : UIBasePopup
 					myMagicStone[quizMagicStoneIndex]--;
 					
 					// 버튼 배경 변경
-					frameControl._state = PatchBlock.Frame.State.Show;
+					frameControl._state = PatchBlock.Frame.State.Normal;
 
 					// 차감할 속성석 개수 기록
 					if (_settingMagicStones.ContainsKey(quizMagicStoneIndex)) 
@@ -302,7 +302,7 @@ public class UIHolyEvolution : UIBasePopup
 					myMagicStone[JOKER_STONE_ID]--;
 					
 					// 버튼 배경 변경
-					frameControl._state = PatchBlock.Frame.State.Show;
+					frameControl._state = PatchBlock.Frame.State.Normal;
 					
 					// 모양 변경 (조커석)
 					frame._map = 9;
@@ -321,7 +321,7 @@ public class UIHolyEvolution : UIBasePopup
 				else
 				{
 					// 버튼 배경 변경
-					frameControl._state = PatchBlock.Frame.State.Disable;
+					frameControl._state = PatchBlock.Frame.State.Disabled;
 
 					// 퀴즈를 풀 수 없음 표시
 					isSolvableQuiz = false;
@@ -332,7 +332,7 @@ public class UIHolyEvolution : UIBasePopup
 
 		if (isSolvableQuiz == true) 
 		{
-			_btnHolyEvolution._state = PatchBlock.Frame.State.Show;
+			_btnHolyEvolution._state = PatchBlock.Frame.State.Normal;
 			_blockMainUI.InvalidateControl(_btnHolyEvolution);	
 		}
 	}
@@ -479,11 +479,11 @@ public class UIHolyEvolution : UIBasePopup
 		
 		if (isSelectedWooparoo(gameData))
 		{
-			selectControl._state = PatchBlock.Frame.State.Disable;
+			selectControl._state = PatchBlock.Frame.State.Disabled;
 		}
 		else
 		{
-			selectControl._state = PatchBlock.Frame.State.Show;
+			selectControl._state = PatchBlock.Frame.State.Normal;
 		}
 
 		arg.block.InvalidateText(levelText);
@@ -601,7 +601,7 @@ public class UIHolyEvolution : UIBasePopup
 	/// </summary>
 	private void StartHolyEvolution()
 	{
-		_btnHolyEvolution._state = PatchBlock.Frame.State.Disable;
+		_btnHolyEvolution._state = PatchBlock.Frame.State.Disabled;
 		_blockMainUI.InvalidateControl(_btnHolyEvolution);
 		
 		NetworkDispatcher.AddMessageHandler(typeof(WOOPAROOMT_RES_STAR2_EVOLVE), OnWOOPAROOMT_RES_STAR2_EVOLVE, true);
