@@ -10,6 +10,7 @@ static partial class Program
 		MapLoaderScene();
 		DownloadScene();
 		LogNCrashScene();
+		PatchScene();
 	}
 
 	// A scene object carrying MapLoader, and the prefab its path names in Resources.

@@ -124,11 +124,6 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Object
-	{
-		public static void DestroyImmediate(Object o, bool allowDestroyingAssets) { DestroyImmediate(o); }
-	}
-
 	public static partial class Caching
 	{
 		internal static string PathOf(string url, int version)
