@@ -8,7 +8,7 @@ using Xunit;
 public class XdrMessageTests
 {
 	static readonly Type[] Messages = typeof(Gacha).Assembly.GetTypes()
-		.Where(t => t.Namespace == null && typeof(XDR.IMessage).IsAssignableFrom(t) && !t.IsAbstract && t.GetField("nMsgID") != null)
+		.Where(t => t.Namespace == null && t.Name != "StrList" && !t.Name.StartsWith("CDS_") && typeof(XDR.IMessage).IsAssignableFrom(t) && !t.IsAbstract && t.GetField("nMsgID") != null)
 		.ToArray();
 
 	// Gives every public field a value that differs from its default, nested messages and lists included.

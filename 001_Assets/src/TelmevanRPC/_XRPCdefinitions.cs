@@ -6,10 +6,9 @@ namespace DRADAVIO.Client
 	using System.Net;
 	using XDR;
 	using XDR.Translator;
-	using XDR.Contract;
 	using XRPC;
 
-	using XRPCConstraints = _XRPCConstraints._XRPCConstraints_1;
+	using IMessage = global::XRPC.IMessage;
 
 	using AnsArg_XR_SetRoomProperty = _XRPCArgs.AnsArg_XR_SetRoomProperty_1;
 	using ReqArg_XR_SetRoomPassword = _XRPCArgs.ReqArg_XR_SetRoomPassword_1;

@@ -1,5 +1,5 @@
 using System.Timers;
-using DRADAVIO.Client.Common;
+using Common;
 
 namespace DRADAVIO.Client
 {

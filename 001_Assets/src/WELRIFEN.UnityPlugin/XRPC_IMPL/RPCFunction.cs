@@ -1,4 +1,5 @@
 using System.IO;
+using RCPStubFunction = XRPC.XRPC.RCPStubFunction;
 
 namespace XRPC
 {

@@ -5,6 +5,7 @@ using System.Net;
 using XDR;
 using XDR.Translator;
 using XRPC;
+using IMessage = XRPC.IMessage;
 
 namespace DRADAVIO.Client._XRPCArgs
 {

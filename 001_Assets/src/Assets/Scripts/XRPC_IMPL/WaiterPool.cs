@@ -37,7 +37,10 @@ namespace XRPC
 
         public RetRPCInfo GetWaiterData(IPeer peer, uint seq)
         {
-            RetRPCInfo await_info = this.waiterPool_[peer][seq];
+            Dictionary<uint, RetRPCInfo> waiters;
+            RetRPCInfo await_info;
+            if (!this.waiterPool_.TryGetValue(peer, out waiters) || !waiters.TryGetValue(seq, out await_info))
+                return null;
             return await_info;
         }
 

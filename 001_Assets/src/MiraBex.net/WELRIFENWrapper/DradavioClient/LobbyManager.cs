@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using System.Collections.Generic;
 
 using WELRIFEN;
-using DRADAVIO.Common;
+using Common;
 
 namespace DRADAVIO.Client
 {

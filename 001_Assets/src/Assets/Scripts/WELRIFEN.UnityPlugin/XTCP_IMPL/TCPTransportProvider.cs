@@ -2,8 +2,8 @@ namespace WELRIFEN
 {
     using System;
     using System.IO;
-    using WELRIFEN.Security;
-    using WELRIFEN.TCP_TP;
+    using global::WELRIFEN.Security;
+    using global::WELRIFEN.TCP_TP;
     using Common;
 
     internal class TcpTransportProvider : ITransportProvider

@@ -13,7 +13,7 @@ namespace WELRIFEN
         {
             switch (type)
             {
-                case TransportType.TT_TCP:
+                case TransportType.XTCP:
                     return new TcpTransportProvider(singletonInstance);
             }
 

@@ -57,17 +57,18 @@ namespace WELRIFEN
 
         public string GetValue(string key)
         {
-            if (this.keyValues_[key] == null)
+            string value;
+            if (!this.keyValues_.TryGetValue(key, out value))
                 return null;
 
-            return this.keyValues_[key];
+            return value;
         }
 
         public static string GetTransportTypeString(TransportType transportType)
         {
             switch (transportType)
             {
-            case TransportType.TT_TCP:
+            case TransportType.XTCP:
                 return "XTCP";
             }
             return null;

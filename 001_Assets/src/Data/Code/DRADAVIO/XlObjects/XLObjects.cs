@@ -1,7 +1,6 @@
 using System;
 using WELRIFEN;
 using System.Collections.Generic;
-using nn.message;
 using UnityEngine;
 
 namespace DRADAVIO.Client

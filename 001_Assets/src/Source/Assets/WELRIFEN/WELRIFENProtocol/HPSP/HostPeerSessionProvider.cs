@@ -309,6 +309,7 @@ namespace WELRIFEN
 					if (ansJoinSession.errorCode != 0)
 					{
 						params_.transportProvider.Disconnect(link, 987148);
+						params_.callback.OnJoined(UInt32.MaxValue, UInt32.MaxValue, (int)ansJoinSession.errorCode);
 						return;
 					}
 					

@@ -12,7 +12,7 @@ namespace WELRIFEN
 			// CreateSessionProvider for defined session protocol in the place for adding session protocol module.
 			switch (type)
 			{
-				case SessionType.SERVER_CLIENT:
+				case SessionType.ServerClient:
 					return new HostPeerSessionProvider(singletonInstance);
 			}
 			return null;

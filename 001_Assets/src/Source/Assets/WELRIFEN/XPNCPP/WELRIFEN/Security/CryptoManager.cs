@@ -119,7 +119,7 @@ namespace WELRIFEN.Security
 			CryptoStream cs = new CryptoStream(ms, aes_.CreateDecryptor(aes_.Key, aes_.IV), CryptoStreamMode.Read);
 
 			byte[] decryptedData = new byte[srcLen];     // space for the padding was already allocated above.
-			cs.Read(decryptedData, 0, srcLen);
+			cs.ReadExactly(decryptedData, 0, srcLen);
 			cs.Close();
 
 			ms.Close();
