@@ -90,7 +90,7 @@ namespace Servers
 				StrList row = new StrList();
 				row.strList.AddRange(new string[] {
 					l.gameGroupId.ToString(), l.gameNo.ToString(), l.channelGroupId.ToString(), l.channelGroupName,
-					l.lobbyId.ToString(), l.lobbyName, l.lobbyType.ToString(), l.address, state_.LobbyPort(l).ToString(),
+					l.lobbyId.ToString(), l.lobbyName, l.lobbyType.ToString(), l.address, l.port.ToString(),
 					l.maxUsers.ToString(), state_.UserCount(l.lobbyId).ToString(), state_.RoomCount(l.lobbyId).ToString(), l.state.ToString() });
 				res.chnDataList.Add(row);
 			}
