@@ -61,6 +61,11 @@ sealed class LobbyHarness : IDisposable
 		return done();
 	}
 
+	public RoomRecord Room(uint roomNo, string title, string password = "", uint maxUsers = 4, uint lobbyId = 1)
+	{
+		return State.OpenRoom(lobbyId, roomNo, title, password, maxUsers, State.RoomServers.Count > 0 ? "WELRIFEN:/p=XTCP;ip=127.0.0.1;port=" + State.RoomServers[0].port : "");
+	}
+
 	public void Dispose()
 	{
 		foreach (Client c in clients_)
@@ -102,6 +107,7 @@ sealed class LobbyHarness : IDisposable
 
 		public int JoinAnonymous(uint lobbyId) => Run("Ans_JoinLobbyAnonymous", () => Xlo.GetLobbyManager().Req_JoinLobbyAnonymous(harness_.Info(lobbyId)));
 		public int JoinPassword(string userId, string password, uint lobbyId = 1) => Run("Ans_JoinLobby", () => Xlo.GetLobbyManager().Req_JoinLobbyPassword(userId, password, harness_.Info(lobbyId), null, 0));
+		public int Call(string answer, Func<ILobby, int> request) => Run(answer, () => request(Lobby));
 
 		void Answer(string name, int errorCode, object result)
 		{
