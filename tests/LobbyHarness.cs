@@ -39,6 +39,23 @@ sealed class LobbyHarness : IDisposable
 		return c;
 	}
 
+	// A client whose user joined the lobby by its password (an account of the settings).
+	public Client Member(string userId, uint lobbyId = 1)
+	{
+		Client c = NewClient();
+		if (c.JoinPassword(userId, State.Accounts.First(a => a.userId == userId).password, lobbyId) != 0)
+			throw new InvalidOperationException(userId + " could not join");
+		return c;
+	}
+
+	public Client Guest(uint lobbyId = 1, bool secure = false)
+	{
+		Client c = NewClient(secure);
+		if (c.JoinAnonymous(lobbyId) != 0)
+			throw new InvalidOperationException("a guest could not join");
+		return c;
+	}
+
 	// Polls and dispatches every client until the condition holds (at most 5 s).
 	public bool Pump(Func<bool> done, int ms = 5000)
 	{

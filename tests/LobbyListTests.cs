@@ -22,8 +22,7 @@ public class LobbyListTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client c = h.NewClient();
-			Assert.Equal(0, c.JoinAnonymous(1));
+			LobbyHarness.Client c = h.Guest(1);
 			h.Room(1, "open");
 			h.Room(2, "locked", "pw");
 			RoomRecord closed = h.Room(3, "closed");
@@ -44,8 +43,7 @@ public class LobbyListTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client c = h.NewClient();
-			Assert.Equal(0, c.JoinAnonymous(1));
+			LobbyHarness.Client c = h.Guest(1);
 			foreach (uint no in new uint[] { 3, 1, 4, 2, 5 })
 				h.Room(no, "room " + no, no == 4 ? "pw" : "");
 
@@ -60,8 +58,7 @@ public class LobbyListTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client c = h.NewClient();
-			Assert.Equal(0, c.JoinAnonymous(1));
+			LobbyHarness.Client c = h.Guest(1);
 			RoomRecord two = h.Room(2, "two");
 			Assert.Equal(0, c.Call("Ans_RealtimeRoomInfoList", l => l.Req_RealtimeRoomInfoList(7, 0, 10, RoomInfoSort.RIS_ROOMNO_ASCEND, null)));
 			Assert.Equal(new uint[] { 2 }, RoomNos((IRoomInfoList)c.Result));
@@ -91,10 +88,7 @@ public class LobbyListTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient(), bob = h.NewClient(), carol = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
-			Assert.Equal(0, bob.JoinPassword("bob", "builder"));
-			Assert.Equal(0, carol.JoinPassword("carol", "carol"));
+			LobbyHarness.Client alice = h.Member("alice"), bob = h.Member("bob"), carol = h.Member("carol");
 
 			ILobbyUserFilterList women = alice.Lobby.CreateILobbyUserFilterList();
 			women.AddFilter(LobbyUserFilter.LUF_FEMALE, LobbyUserComparison.LUC_EQUAL, 1);
@@ -112,10 +106,7 @@ public class LobbyListTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient(), bob = h.NewClient(), carol = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
-			Assert.Equal(0, bob.JoinPassword("bob", "builder"));
-			Assert.Equal(0, carol.JoinPassword("carol", "carol"));
+			LobbyHarness.Client alice = h.Member("alice"), bob = h.Member("bob"), carol = h.Member("carol");
 			Assert.Equal(0, alice.Call("Ans_GetLobbyUserList", l => l.Req_GetLobbyUserList(0, 2, LobbyUserSort.LUS_JOINTIME_DESCEND, null)));
 			Assert.Equal(new[] { "carol", "bob" }, UserIds((ILobbyUserList)alice.Result));
 		}

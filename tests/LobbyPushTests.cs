@@ -30,8 +30,7 @@ public class LobbyPushTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
+			LobbyHarness.Client alice = h.Member("alice");
 			RoomRecord quiet = h.Room(1, "quiet");
 			RoomRecord busy = h.Room(2, "busy");
 			RoomRecord locked = h.Room(3, "locked", "pw");
@@ -55,8 +54,7 @@ public class LobbyPushTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
+			LobbyHarness.Client alice = h.Member("alice");
 			LobbyServer lobby = h.Lobbies[0];
 
 			lobby.Notice("maintenance at noon");
@@ -80,8 +78,7 @@ public class LobbyPushTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
+			LobbyHarness.Client alice = h.Member("alice");
 			alice.Lobby.SetAliveInterval(100);
 			alice.Lobby.SetAliveTimeout(500);
 			h.Pump(() => false, 2300);

@@ -15,8 +15,7 @@ public class LobbyTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client c = h.NewClient();
-			Assert.Equal(0, c.JoinAnonymous(1));
+			LobbyHarness.Client c = h.Guest(1);
 			Assert.Equal("Meadow", c.Lobby.GetLobbyName());
 			Assert.Equal(1u, c.Lobby.GetLobbyId());
 			Assert.Equal(1, h.State.UserCount(1));
@@ -61,8 +60,7 @@ public class LobbyTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client first = h.NewClient();
-			Assert.Equal(0, first.JoinPassword("alice", "wonderland"));
+			LobbyHarness.Client first = h.Member("alice");
 			RoomRecord room = h.Room(5, "Fun");
 			lock (h.State.Gate)
 				room.members.Add(h.State.Members.Single());
@@ -92,8 +90,7 @@ public class LobbyTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client c = h.NewClient();
-			Assert.Equal(0, c.JoinPassword("alice", "wonderland"));
+			LobbyHarness.Client c = h.Member("alice");
 			Assert.Equal(0, c.Call("Ans_LeaveLobby", l => l.Req_LeaveLobby()));
 			Assert.Equal(0, h.State.UserCount(1));
 			Assert.True(h.Pump(() => c.Xlo.GetLobbyManager().GetMyLobbyList().GetCount() == 0));
@@ -109,11 +106,7 @@ public class LobbyTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client a = h.NewClient(secure), b = h.NewClient(secure), c = h.NewClient(secure), other = h.NewClient(secure);
-			Assert.Equal(0, a.JoinAnonymous(1));
-			Assert.Equal(0, b.JoinAnonymous(1));
-			Assert.Equal(0, c.JoinAnonymous(1));
-			Assert.Equal(0, other.JoinAnonymous(2));
+			LobbyHarness.Client a = h.Guest(1, secure), b = h.Guest(1, secure), c = h.Guest(1, secure), other = h.Guest(2, secure);
 
 			byte[] hello = Encoding.UTF8.GetBytes("hello, lobby of seventeen+ bytes");
 			Assert.Equal(0, a.Lobby.Req_SendToLobby(hello, hello.Length));
@@ -130,9 +123,7 @@ public class LobbyTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient(), bob = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
-			Assert.Equal(0, bob.JoinPassword("bob", "builder"));
+			LobbyHarness.Client alice = h.Member("alice"), bob = h.Member("bob");
 			byte[] hi = { 1, 2, 3 };
 			Assert.Equal(0, alice.Lobby.Req_SendToLobbyUser(1002ul, hi, hi.Length));
 			Assert.True(bob.Got("OnReceiveFromUser"));
@@ -147,10 +138,7 @@ public class LobbyTests
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client alice = h.NewClient(), bob = h.NewClient(), carol = h.NewClient();
-			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
-			Assert.Equal(0, bob.JoinPassword("bob", "builder"));
-			Assert.Equal(0, carol.JoinPassword("carol", "carol", 2));
+			LobbyHarness.Client alice = h.Member("alice"), bob = h.Member("bob"), carol = h.Member("carol", 2);
 			h.Room(9, "Party", "secret");
 
 			Assert.Equal(0, alice.Lobby.Req_Invite(9, 1002ul));

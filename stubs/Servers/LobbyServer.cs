@@ -157,60 +157,42 @@ namespace Servers
 					gender = account.gender, avatarId = account.avatarId, birthdate = account.birthdate });
 			}
 			if (!restore)
-			{
-				AnsArg_XL_JoinLobbyTicket_1 ans = ticket != null ? new AnsArg_XL_JoinLobbyTicket_1() : null;
-				AnsArg_XL_JoinLobbyPassword_1 pw = ticket == null ? new AnsArg_XL_JoinLobbyPassword_1() : null;
-				if (ans != null)
-				{
-					ans.errCode = err;
-					if (member != null)
-					{
-						ans.lobbyId = lobby_.lobbyId; ans.lobbyName = lobby_.lobbyName; ans.lobbyUserToken.AddRange(member.token);
-						ans.usn = member.usn; ans.userId = member.userId; ans.nick = member.nick; ans.age = member.age;
-						ans.gender = member.gender; ans.avatarId = member.avatarId; ans.birthdate = member.birthdate;
-					}
-					return ans;
-				}
-				pw.errCode = err;
-				if (member != null)
-				{
-					pw.lobbyId = lobby_.lobbyId; pw.lobbyName = lobby_.lobbyName; pw.lobbyUserToken.AddRange(member.token);
-					pw.usn = member.usn; pw.userId = member.userId; pw.nick = member.nick; pw.age = member.age;
-					pw.gender = member.gender; pw.avatarId = member.avatarId; pw.birthdate = member.birthdate;
-				}
-				return pw;
-			}
-
-			List<RoomRecord> rooms = member == null ? new List<RoomRecord>() : RoomsHere.Where(r => r.members.Any(m => m.usn == member.usn)).ToList();
+				return ticket != null ? JoinAnswer<AnsArg_XL_JoinLobbyTicket_1>(err, member, null) : JoinAnswer<AnsArg_XL_JoinLobbyPassword_1>(err, member, null);
+			List<RoomRecord> rooms = member == null ? null : RoomsHere.Where(r => r.members.Any(m => m.usn == member.usn)).ToList();
 			if (member != null)
 				state_.Restores.RemoveAll(r => r.usn == member.usn);
-			if (ticket != null)
-			{
-				AnsArg_XL_RestoreLobbyTicket_1 ans = new AnsArg_XL_RestoreLobbyTicket_1();
-				ans.errCode = err;
-				if (member != null)
-				{
-					ans.lobbyId = lobby_.lobbyId; ans.lobbyName = lobby_.lobbyName; ans.lobbyUserToken.AddRange(member.token);
-					ans.usn = member.usn; ans.userId = member.userId; ans.nick = member.nick; ans.age = member.age;
-					ans.gender = member.gender; ans.avatarId = member.avatarId; ans.birthdate = member.birthdate;
-					ans.roomIdList.AddRange(rooms.Select(r => r.roomId));
-					ans.roomServerWelrifenAddrList.AddRange(rooms.Select(r => r.welrifenAddr));
-					ans.roomSessionTypeList.AddRange(rooms.Select(r => (byte)0));
-				}
+			return ticket != null ? JoinAnswer<AnsArg_XL_RestoreLobbyTicket_1>(err, member, rooms) : JoinAnswer<AnsArg_XL_RestoreLobbyPassword_1>(err, member, rooms);
+		}
+
+		// The join and restore answers carry the same lobby and profile fields; a restore adds the rooms.
+		private T JoinAnswer<T>(int err, LobbyMember m, List<RoomRecord> rooms) where T : XRPC.IMessage, new()
+		{
+			T ans = new T();
+			Set(ans, "errCode", err);
+			if (m == null)
 				return ans;
-			}
-			AnsArg_XL_RestoreLobbyPassword_1 rp = new AnsArg_XL_RestoreLobbyPassword_1();
-			rp.errCode = err;
-			if (member != null)
+			Set(ans, "lobbyId", lobby_.lobbyId);
+			Set(ans, "lobbyName", lobby_.lobbyName);
+			((List<byte>)typeof(T).GetField("lobbyUserToken").GetValue(ans)).AddRange(m.token);
+			Set(ans, "usn", m.usn);
+			Set(ans, "userId", m.userId);
+			Set(ans, "nick", m.nick);
+			Set(ans, "age", m.age);
+			Set(ans, "gender", m.gender);
+			Set(ans, "avatarId", m.avatarId);
+			Set(ans, "birthdate", m.birthdate);
+			if (rooms != null)
 			{
-				rp.lobbyId = lobby_.lobbyId; rp.lobbyName = lobby_.lobbyName; rp.lobbyUserToken.AddRange(member.token);
-				rp.usn = member.usn; rp.userId = member.userId; rp.nick = member.nick; rp.age = member.age;
-				rp.gender = member.gender; rp.avatarId = member.avatarId; rp.birthdate = member.birthdate;
-				rp.roomIdList.AddRange(rooms.Select(r => r.roomId));
-				rp.roomServerWelrifenAddrList.AddRange(rooms.Select(r => r.welrifenAddr));
-				rp.roomSessionTypeList.AddRange(rooms.Select(r => (byte)0));
+				((List<uint>)typeof(T).GetField("roomIdList").GetValue(ans)).AddRange(rooms.Select(r => r.roomId));
+				((List<string>)typeof(T).GetField("roomServerWelrifenAddrList").GetValue(ans)).AddRange(rooms.Select(r => r.welrifenAddr));
+				((List<byte>)typeof(T).GetField("roomSessionTypeList").GetValue(ans)).AddRange(rooms.Select(r => (byte)0));
 			}
-			return rp;
+			return ans;
+		}
+
+		private static void Set(object message, string field, object value)
+		{
+			message.GetType().GetField(field).SetValue(message, value);
 		}
 
 		private XRPC.IMessage Leave(Connection c, ReqArg_XL_LeaveLobby_1 a)
@@ -357,13 +339,7 @@ namespace Servers
 		{
 			ListView<RoomRecord> view = new ListView<RoomRecord> { id = a.roomViewId, from = a.fromIndex, count = a.count, sort = RoomSort(a.roomSortFlag),
 				filter = ListView<RoomRecord>.Filters(a.roomFilterList, a.compareModeList, a.compareValueList, RoomAttribute), signature = RoomSignature };
-			List<RoomRecord> rooms = view.Compute(RoomsHere);
-			LobbyMember member = Member(c);
-			if (a.notifying && member != null)
-			{
-				view.Hold(rooms);
-				member.roomViews[a.roomViewId] = view;
-			}
+			List<RoomRecord> rooms = Open(a.notifying ? Member(c)?.roomViews : null, view, RoomsHere);
 			AnsArg_XL_GetRoomInfoList_1 ans = new AnsArg_XL_GetRoomInfoList_1();
 			ans.roomViewId = a.roomViewId;
 			ans.fromIndex = a.fromIndex;
@@ -387,13 +363,7 @@ namespace Servers
 		{
 			ListView<LobbyMember> view = new ListView<LobbyMember> { id = a.userViewId, from = a.fromIndex, count = a.count, sort = UserSort(a.lobbyUserSortFlag),
 				filter = ListView<LobbyMember>.Filters(a.lobbyUserFilterFlagList, a.compareModeList, a.compareValueList, UserAttribute), signature = UserSignature };
-			List<LobbyMember> users = view.Compute(MembersHere);
-			LobbyMember member = Member(c);
-			if (a.notifying && member != null)
-			{
-				view.Hold(users);
-				member.userViews[a.userViewId] = view;
-			}
+			List<LobbyMember> users = Open(a.notifying ? Member(c)?.userViews : null, view, MembersHere);
 			AnsArg_XL_GetLobbyUserList_1 ans = new AnsArg_XL_GetLobbyUserList_1();
 			ans.userViewId = a.userViewId;
 			ans.fromIndex = a.fromIndex;
@@ -403,6 +373,18 @@ namespace Servers
 				ans.ageList.Add(m.age); ans.genderList.Add(m.gender); ans.avatarIdList.Add(m.avatarId);
 			}
 			return ans;
+		}
+
+		// The view's list now; a realtime view is kept (under its id) with what the client got.
+		private static List<T> Open<T>(Dictionary<uint, ListView<T>> realtimeViews, ListView<T> view, IEnumerable<T> all) where T : class
+		{
+			List<T> shown = view.Compute(all);
+			if (realtimeViews != null)
+			{
+				view.Hold(shown);
+				realtimeViews[view.id] = view;
+			}
+			return shown;
 		}
 
 		// After any change of users or rooms: each realtime view of this lobby's users gets the differences.
@@ -430,22 +412,21 @@ namespace Servers
 		// The add and update pushes carry the same fields.
 		private static T RoomPush<T>(uint viewId, uint position, RoomRecord r) where T : XRPC.IMessage, new()
 		{
-			T push = new T();
-			object[] values = { viewId, position, r.roomId, r.roomNo, r.title, r.password.Length > 0, r.CurUsers, r.CurMales, r.CurFemales, r.maxUsers, r.roomState, r.gameState, r.creationTime };
-			string[] names = { "roomViewId", "position", "roomId", "roomNo", "title", "hasPassword", "curUsers", "curMales", "curFemales", "maxUsers", "roomState", "gameState", "creationTime" };
-			for (int i = 0; i < names.Length; i++)
-				typeof(T).GetField(names[i]).SetValue(push, values[i]);
-			return push;
+			return Fill(new T(), new[] { "roomViewId", "position", "roomId", "roomNo", "title", "hasPassword", "curUsers", "curMales", "curFemales", "maxUsers", "roomState", "gameState", "creationTime" },
+				viewId, position, r.roomId, r.roomNo, r.title, r.password.Length > 0, r.CurUsers, r.CurMales, r.CurFemales, r.maxUsers, r.roomState, r.gameState, r.creationTime);
 		}
 
 		private static T UserPush<T>(uint viewId, uint position, LobbyMember m) where T : XRPC.IMessage, new()
 		{
-			T push = new T();
-			object[] values = { viewId, position, m.usn, m.userId, m.nick, m.age, m.gender, m.avatarId };
-			string[] names = { "userViewId", "position", "usn", "userId", "nick", "age", "gender", "avatarId" };
-			for (int i = 0; i < names.Length; i++)
-				typeof(T).GetField(names[i]).SetValue(push, values[i]);
-			return push;
+			return Fill(new T(), new[] { "userViewId", "position", "usn", "userId", "nick", "age", "gender", "avatarId" },
+				viewId, position, m.usn, m.userId, m.nick, m.age, m.gender, m.avatarId);
+		}
+
+		private static T Fill<T>(T message, string[] fields, params object[] values)
+		{
+			for (int i = 0; i < fields.Length; i++)
+				Set(message, fields[i], values[i]);
+			return message;
 		}
 
 		private XRPC.IMessage TicketToCreateRoom(Connection c, ReqArg_XL_RequestRoomServerToCreateRoom_1 a)
