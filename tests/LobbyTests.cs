@@ -23,6 +23,18 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void AClosedLobbyRefusesTheSessionAndTheJoinEndsWithThatError()
+	{
+		using (LobbyHarness h = new LobbyHarness())
+		{
+			h.State.Lobbies[0].state = 3;
+			LobbyHarness.Client c = h.NewClient();
+			Assert.Equal(WELRIFEN.ErrorCode.XPNSE_SESSION_JOIN_REJECTED, c.JoinAnonymous(1));
+			Assert.Null(c.Lobby);
+		}
+	}
+
+	[Fact]
 	public void JoinByTicketWithUserIdOrUsn()
 	{
 		using (LobbyHarness h = new LobbyHarness())

@@ -74,6 +74,9 @@ namespace Servers
 				c.Answer(funcId, seq, callFlag, 0, result);
 		}
 
+		// A lobby whose state is above 2 (the ones the client's lobby list leaves out) refuses sessions.
+		internal override bool TakesSessions => lobby_.state <= 2;
+
 		// A user that drops without leaving can restore its session.
 		internal override void OnClosed(Connection c)
 		{

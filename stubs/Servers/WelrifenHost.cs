@@ -41,6 +41,9 @@ namespace Servers
 		// A client's connection ended; runs under the state's lock.
 		internal virtual void OnClosed(Connection connection) { }
 
+		// Whether the host takes new sessions now (else AnsJoinSession refuses them).
+		internal virtual bool TakesSessions => true;
+
 		public void Dispose()
 		{
 			listener_.Stop();
@@ -132,6 +135,8 @@ namespace Servers
 			AnsJoinSession join = new AnsJoinSession();
 			join.welrifenHostId = HostId;
 			join.welrifenYourId = c.Id;
+			if (!TakesSessions)
+				join.errorCode = unchecked((uint)WELRIFEN.ErrorCode.XPNSE_SESSION_JOIN_REJECTED);
 			WELRIFENMemory memory = new WELRIFENMemory(AnsJoinSession.GetHeaderSize());
 			join.Save(memory);
 			c.SendUserFrame(memory.GetByteArray());
