@@ -1,6 +1,7 @@
 // The Patch UI scene: what the editor would have saved (a PatchResources prefab with an atlas, a font and strings,
 // a root with a PatchController, a block of pieces), run for frames; prints the meshes the root draws and the laid-out text.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Frame = PatchBehaviour.Frame;
@@ -10,31 +11,14 @@ static partial class Program
 	static void PatchScene()
 	{
 		Console.WriteLine("== Patch UI");
-		var resources = new GameObject("PatchResources");
-		Resources.Add("PatchResources", resources);
-		var data = resources.AddComponent<PatchResources>();
-		// maps: 0 a 32x16 sprite, 1 a 30x30 frame for 9-slice, 2 a 48x12 bar for 3-slice
-		data._atlases = new[] { new PatchWorker.Atlas("ui", new Vector2(128, 64), new[] { new Rect(0, 0, 32, 16), new Rect(32, 0, 30, 30), new Rect(64, 0, 48, 12) }) }.ToList();
-		data._localizedAtlases = new System.Collections.Generic.List<PatchWorker.Atlas>();
-		data._atlasLocales = new System.Collections.Generic.List<int>();
-		data._fonts = new[] { new PatchFont(16, 0, false, "Sans") { _bitmapWidth = 256, _bitmapHeight = 256 } }.ToList();
-		data._stringKeys = new[] { "greeting" }.ToList();
-		data._strings = new[] { "Hello" }.ToList();
-		data._localizedStrings = new[] { "Konnichiwa" }.ToList();
-		data._stringLocales = new[] { 0 << 16 | (int)SystemLanguage.Japanese }.ToList();
-		PatchWorker.singleton = null;
-		ULocale.currentLanguage = SystemLanguage.English;
+		PatchResourcesPrefab();
 
 		var root = new GameObject("Patch Controller");
 		var controller = root.AddComponent<PatchController>();
 		var fps = root.AddComponent<PatchFPS>();
 		Console.WriteLine("bootstrap: PatchController.singleton " + (PatchController.singleton == controller ? "is" : "is not") + " the root, worker " + (PatchBehaviour._worker != null ? "ready" : "missing"));
 
-		var blockObject = new GameObject("Block");
-		blockObject.SetActive(false);
-		blockObject.transform.SetParent(root.transform);
-		var block = blockObject.AddComponent<PatchBlock>();
-		block._cached = new[] { new PatchCache.Params { _shader = Shader.Find("Unlit/Transparent Colored"), _color = Color.white } };
+		var block = NewBlock(root.transform, "Block");
 		var button = AddPiece(block, new PatchBlock.Control(), "button", 0, -100);
 		button._type = PatchBlock.Control.Type.Button;
 		button._width = 64;
@@ -60,7 +44,7 @@ static partial class Program
 		label._frame._states = Frame.State.Overlay;
 		var fill = AddPiece(block, new PatchBlock.Sprite3 { _map = 2, _cap = new Vector2(4, 4), _width = 96, _height = 12 }, "progress fill", 0, 0);
 		fill._frame._controller = "progress";
-		blockObject.SetActive(true);
+		block.gameObject.SetActive(true);
 
 		for (int i = 0; i < 90; ++i) {
 			PlayerLoop.Frame();
@@ -83,6 +67,40 @@ static partial class Program
 		Console.WriteLine("PatchFPS: " + fps._fps.ToString("0.0") + " fps");
 		PlayerLoop.Clear();
 		ULocale.currentLanguage = SystemLanguage.English;
+		PatchInteractionScene();
+	}
+
+	// What the project's Resources folder holds for the Patch UI: atlas "ui" (maps 0: a 32x16 sprite, 1: a 30x30 frame
+	// for 9-slice, 2: a 48x12 bar for 3-slice), a 16 px font, a string with its Japanese translation.
+	static void PatchResourcesPrefab()
+	{
+		var resources = new GameObject("PatchResources");
+		Resources.Add("PatchResources", resources);
+		var data = resources.AddComponent<PatchResources>();
+		data._atlases = new List<PatchWorker.Atlas> { new PatchWorker.Atlas("ui", new Vector2(128, 64), new[] { new Rect(0, 0, 32, 16), new Rect(32, 0, 30, 30), new Rect(64, 0, 48, 12) }) };
+		data._localizedAtlases = new List<PatchWorker.Atlas>();
+		data._atlasLocales = new List<int>();
+		data._fonts = new List<PatchFont> { new PatchFont(16, 0, false, "Sans") { _bitmapWidth = 256, _bitmapHeight = 256 } };
+		data._stringKeys = new List<string> { "greeting" };
+		data._strings = new List<string> { "Hello" };
+		data._localizedStrings = new List<string> { "Konnichiwa" };
+		data._stringLocales = new List<int> { 0 << 16 | (int)SystemLanguage.Japanese };
+		PatchWorker.singleton = null;
+		ULocale.currentLanguage = SystemLanguage.English;
+	}
+
+	// A block on an inactive child object, to be filled as the scene file would before it wakes (SetActive(true)).
+	static PatchBlock NewBlock(Transform parent, string name, params Type[] components)
+	{
+		var blockObject = new GameObject(name);
+		blockObject.SetActive(false);
+		blockObject.transform.SetParent(parent);
+		foreach (var type in components) {
+			blockObject.AddComponent(type);
+		}
+		var block = blockObject.AddComponent<PatchBlock>();
+		block._cached = new[] { new PatchCache.Params { _shader = Shader.Find("Unlit/Transparent Colored"), _color = Color.white } };
+		return block;
 	}
 
 	static int _pieceIds;

@@ -30,22 +30,33 @@ class PatchScene : IDisposable
 		PatchWorker.singleton = null;
 		root = new GameObject("Patch Controller");
 		root.AddComponent<PatchController>();
-		var blockObject = new GameObject("Block");
-		blockObject.SetActive(false);
-		blockObject.transform.SetParent(root.transform);
-		block = blockObject.AddComponent<PatchBlock>();
-		block._cached = new[] { new PatchCache.Params { _shader = Shader.Find("Unlit/Transparent"), _color = Color.white } };
+		block = Block("Block", root.transform);
 	}
 
-	// A piece in the block's serialized lists (_sprites, _sprite3s, ... by its class), its frame centred at x, y.
-	public T Add<T>(T piece, string name, float x = 0, float y = 0) where T : PatchBehaviour.Piece
+	// A block on an inactive object under the parent, with the components before it (PatchUI, views), for the test to fill and wake.
+	public PatchBlock Block(string name, Transform parent, params Type[] components)
 	{
+		var blockObject = new GameObject(name);
+		blockObject.SetActive(false);
+		blockObject.transform.SetParent(parent);
+		foreach (var type in components) {
+			blockObject.AddComponent(type);
+		}
+		var added = blockObject.AddComponent<PatchBlock>();
+		added._cached = new[] { new PatchCache.Params { _shader = Shader.Find("Unlit/Transparent"), _color = Color.white } };
+		return added;
+	}
+
+	// A piece in the (default) block's serialized lists (_sprites, _sprite3s, ... by its class), its frame centred at x, y.
+	public T Add<T>(T piece, string name, float x = 0, float y = 0, PatchBlock into = null) where T : PatchBehaviour.Piece
+	{
+		into = into ?? block;
 		string kind = typeof(T).Name;
 		piece._frame = new PatchBehaviour.Frame(++_ids) { _name = name, _position = new Vector3(x, y, 0), _piece = piece, _type = (PatchBehaviour.Type)Enum.Parse(typeof(PatchBehaviour.Type), kind) };
 		piece._pivot = TextAnchor.MiddleCenter;
-		((IList)typeof(PatchBlock).GetField("_" + kind.ToLower() + "s").GetValue(block)).Add(piece);
-		block._groupIds.Add(_ids);
-		block._alloc = _ids;
+		((IList)typeof(PatchBlock).GetField("_" + kind.ToLower() + "s").GetValue(into)).Add(piece);
+		into._groupIds.Add(_ids);
+		into._alloc = _ids;
 		return piece;
 	}
 
@@ -74,5 +85,71 @@ class PatchScene : IDisposable
 	{
 		PlayerLoop.Clear();
 		ULocale.currentLanguage = SystemLanguage.English;
+	}
+}
+
+// The interactive part of a scene: the camera (1 pixel a world unit on a 640x960 screen), a finger fed to Input
+// frame by frame, and the handler object whose methods PatchUI binds by name; it records what they receive.
+class PatchInputScene : PatchScene
+{
+	public Camera camera;
+	public PatchEvents events;
+
+	public PatchInputScene()
+	{
+		Screen.SetResolution(640, 960, false);
+		camera = new GameObject("Camera").AddComponent<Camera>();
+		camera.orthographicSize = 480;
+		camera.transform.localPosition = new Vector3(0, 0, -100);
+		events = new GameObject("Events").AddComponent<PatchEvents>();
+	}
+
+	public void Bind(PatchUI ui, params PatchUI.Handler[] handlers)
+	{
+		foreach (var handler in handlers) {
+			ui._targets[(int)handler] = events.gameObject;
+			ui._methods[(int)handler] = handler.ToString();
+		}
+	}
+
+	// One frame per point: the finger goes down on the first, moves through the others and lifts on the last; then a frame without it.
+	public void Finger(params Vector3[] path)
+	{
+		for (int i = 0; i < path.Length; ++i) {
+			Touch(i == 0 ? TouchPhase.Began : i == path.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved, path[i]);
+		}
+		Input.SetTouches();
+		PlayerLoop.Frame();
+	}
+
+	public void Touch(TouchPhase phase, Vector3 point)
+	{
+		Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = camera.WorldToScreenPoint(point) });
+		PlayerLoop.Frame();
+	}
+
+	// Down at from, moves in equal steps to to, lifts there.
+	public static Vector3[] Line(Vector3 from, Vector3 to, int moves)
+	{
+		return Enumerable.Range(0, moves + 2).Select(i => from + (to - from) * Mathf.Min((float)i / moves, 1)).ToArray();
+	}
+}
+
+public class PatchEvents : MonoBehaviour
+{
+	public List<string> fired = new List<string>();
+
+	public void OnClick(PatchUI.EventArgs e) { Record(e); }
+	public void OnChange(PatchUI.EventArgs e) { Record(e); }
+	public void OnUpdate(PatchUI.EventArgs e) { Record(e); }
+	public void OnReuseCell(PatchUI.EventArgs e) { Record(e); }
+	public void OnTransit(PatchUI.EventArgs e) { Record(e); }
+
+	void Record(PatchUI.EventArgs e)
+	{
+		var control = e as PatchUI.ControlArgs;
+		var cell = e as PatchUI.CellArgs;
+		var transit = e as PatchUI.TransitArgs;
+		fired.Add(e._handler + (e is PatchUI.ContentArgs ? "" : control != null ? " " + control.name + " " + control.value : cell != null ? " " + cell._cell._row : transit != null ? " " + transit._value : ""));
 	}
 }

@@ -943,7 +943,7 @@ public class PatchTransition : MonoBehaviour
 				switch (from._tween)
 				{
 				case Value.Tween.NoTween:	t = (int)ratio;	break;
-				case Value.Tween.Sin:		t = Mathf.Sin(ratio);	break;
+				case Value.Tween.Sin:		t = Mathf.Sin(ratio * Mathf.PI / 2);	break;
 				case Value.Tween.Exp:		t = ratio * ratio;	break;
 				case Value.Tween.Log:		t = Mathf.Log10(ratio * 9 + 1);	break;
 				default:
