@@ -204,7 +204,7 @@ static partial class Program
 	static void PrintTable(PatchTableView table, PatchScrollView scroll)
 	{
 		var bar = scroll._scrollBars._frames.Select(f => f._piece).OfType<PatchBlock.Control>().First();
-		Console.WriteLine("  scroll " + scroll._scroll.y.ToString("0.000") + ", cells of rows " + string.Join(",", table._cells.Values.Select(c => c._row).OrderBy(r => r)) + ", scroll bar value " + bar._value.ToString("0.000"));
+		Console.WriteLine("  scroll " + (scroll._scroll.y + 0f).ToString("0.000") + ", cells of rows " + string.Join(",", table._cells.Values.Select(c => c._row).OrderBy(r => r)) + ", scroll bar value " + (bar._value + 0f).ToString("0.000"));
 	}
 
 	// Points the UI's handler fields at the handler object's methods of the same names.
