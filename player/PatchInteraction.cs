@@ -74,18 +74,18 @@ static partial class Program
 		PlayerLoop.Frame();
 
 		Console.WriteLine("tap button:");
-		Tap(new Vector3(0, 200));
+		Tap(new Vector3(0, 200, 0));
 		Console.WriteLine("tap check box:");
-		Tap(new Vector3(0, 150));
+		Tap(new Vector3(0, 150, 0));
 		Console.WriteLine("check box value " + check._value + ", state " + check._state);
 		Console.WriteLine("drag slider 50 px right:");
-		Drag(new Vector3(0, 100), new Vector3(50, 100), 5);
+		Drag(new Vector3(0, 100, 0), new Vector3(50, 100, 0), 5);
 		Console.WriteLine("slider value " + slider._value);
 		Console.WriteLine("drag switch 40 px right:");
-		Drag(new Vector3(0, 50), new Vector3(40, 50), 4);
+		Drag(new Vector3(0, 50, 0), new Vector3(40, 50, 0), 4);
 		Console.WriteLine("switch value " + toggle._value);
 		Console.WriteLine("tap disabled button: (no event)");
-		Tap(new Vector3(0, 0));
+		Tap(new Vector3(0, 0, 0));
 
 		Console.WriteLine("-- table view in a scroll view (10 rows of 30 in 90)");
 		var table = new GameObject("Table");
@@ -115,7 +115,7 @@ static partial class Program
 		PlayerLoop.Frame();
 		PrintTable(tableView, scrollView);
 		Console.WriteLine("drag up 45 px, slowly:");
-		Drag(new Vector3(0, -200), new Vector3(0, -155), 30);
+		Drag(new Vector3(0, -200, 0), new Vector3(0, -155, 0), 30);
 		Settle(scrollView);
 		PrintTable(tableView, scrollView);
 		Console.WriteLine("EnsureVisible(9):");
@@ -123,11 +123,11 @@ static partial class Program
 		PlayerLoop.Frame();
 		PrintTable(tableView, scrollView);
 		Console.WriteLine("drag up 60 px past the end, release:");
-		Drag(new Vector3(0, -200), new Vector3(0, -140), 6);
+		Drag(new Vector3(0, -200, 0), new Vector3(0, -140, 0), 6);
 		Settle(scrollView);
 		PrintTable(tableView, scrollView);
 		Console.WriteLine("fling down 90 px in 5 frames:");
-		Drag(new Vector3(0, -200), new Vector3(0, -290), 5);
+		Drag(new Vector3(0, -200, 0), new Vector3(0, -290, 0), 5);
 		Settle(scrollView);
 		PrintTable(tableView, scrollView);
 
@@ -149,7 +149,7 @@ static partial class Program
 		box.SetActive(true);
 		PlayerLoop.Frame();
 		Console.WriteLine("tap the text box:");
-		Tap(new Vector3(0, -350));
+		Tap(new Vector3(0, -350, 0));
 		Console.WriteLine("keyboard " + (TouchScreenKeyboard.current != null && TouchScreenKeyboard.current.active ? "open" : "closed") + "; type \"Hello there, world\" and close it:");
 		TouchScreenKeyboard.current.text = "Hello there, world";
 		PlayerLoop.Frame();

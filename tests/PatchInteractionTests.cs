@@ -65,7 +65,7 @@ public class PatchInteractionTests
 			scene.Add(new Control { _type = Control.Type.Button, _width = 40, _height = 20 }, "outside", 0, 100, block);
 			block.gameObject.SetActive(true);
 			scene.Run();
-			foreach (var point in new[] { new Vector3(-25, 0), new Vector3(25, 0), new Vector3(0, -100), new Vector3(0, 100) }) {
+			foreach (var point in new[] { new Vector3(-25, 0, 0), new Vector3(25, 0, 0), new Vector3(0, -100, 0), new Vector3(0, 100, 0) }) {
 				scene.Finger(point, point);
 			}
 			Assert.Equal(new[] { "OnClick inside 0" }, scene.events.fired);

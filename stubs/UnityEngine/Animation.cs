@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		public float time, value, inTangent, outTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time;
@@ -83,7 +82,6 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return _states.GetEnumerator(); }
 
-		public bool isPlaying { get { return _states.Exists(s => s._playing); } }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{

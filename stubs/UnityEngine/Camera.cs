@@ -30,7 +30,6 @@ namespace UnityEngine
 		}
 
 		public int cullingMask { get; set; } = -1;
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 

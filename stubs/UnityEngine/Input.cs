@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -22,7 +21,6 @@ namespace UnityEngine
 
 		public static int touchCount { get { return _touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
-		public static Touch GetTouch(int index) { return _touches[index]; }
 
 		/// <summary>Host side: the touches Input reports from now on (none: no finger on the screen).</summary>
 		public static void SetTouches(params Touch[] touches) { _touches = (Touch[])touches.Clone(); }

@@ -62,7 +62,6 @@ namespace UnityEngine
 
 		public Color32[] GetPixels32() { return (Color32[])_pixels.Clone(); }
 
-		public Color32 GetPixel(int x, int y) { return _pixels[y * width + x]; }
 
 		public void SetPixels32(Color32[] colors)
 		{
