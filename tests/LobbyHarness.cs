@@ -11,6 +11,7 @@ sealed class LobbyHarness : IDisposable
 {
 	public readonly ServerState State;
 	public readonly List<LobbyServer> Lobbies;
+	public readonly RoomServer Rooms;
 	readonly List<Client> clients_ = new List<Client>();
 
 	public LobbyHarness()
@@ -21,9 +22,10 @@ sealed class LobbyHarness : IDisposable
 		settings.accounts.Add(new AccountSettings { userId = "alice", usn = 1001, password = "wonderland", ticket = "alice-ticket", nick = "Alice", age = 24, gender = ServerState.Female });
 		settings.accounts.Add(new AccountSettings { userId = "bob", usn = 1002, password = "builder", ticket = "bob-ticket", nick = "Bob", age = 31, gender = ServerState.Male });
 		settings.accounts.Add(new AccountSettings { userId = "carol", usn = 1003, password = "carol", ticket = "carol-ticket", nick = "Carol", age = 40, gender = ServerState.Female });
-		settings.roomServers.Add(new RoomServerSettings { port = 24999 });
+		settings.roomServers.Add(new RoomServerSettings { restoreMs = 1500 });
 		State = new ServerState(settings);
 		Lobbies = settings.lobbies.Select(l => new LobbyServer(State, l)).ToList();
+		Rooms = new RoomServer(State, settings.roomServers[0]);
 	}
 
 	public ILobbyInfo Info(uint lobbyId)
@@ -80,7 +82,7 @@ sealed class LobbyHarness : IDisposable
 
 	public RoomRecord Room(uint roomNo, string title, string password = "", uint maxUsers = 4, uint lobbyId = 1)
 	{
-		return State.OpenRoom(lobbyId, roomNo, title, password, maxUsers, State.RoomServers.Count > 0 ? "WELRIFEN:/p=XTCP;ip=127.0.0.1;port=" + State.RoomServers[0].port : "");
+		return State.OpenRoom(lobbyId, roomNo, title, password, maxUsers, Rooms.Address);
 	}
 
 	public void Dispose()
@@ -89,13 +91,15 @@ sealed class LobbyHarness : IDisposable
 			c.Xlo.Release();
 		foreach (LobbyServer l in Lobbies)
 			l.Dispose();
+		Rooms.Dispose();
 	}
 
-	public sealed class Client : ILobbyManagerCallback, ILobbyCallback
+	public sealed class Client : ILobbyManagerCallback, ILobbyCallback, IRoomCallback
 	{
 		readonly LobbyHarness harness_;
 		public readonly IXLOClient Xlo;
 		public ILobby Lobby;
+		public IRoom Room;
 		public readonly List<string> Log = new List<string>();
 		public int ErrorCode = -1;
 		public object Result;
@@ -125,6 +129,7 @@ sealed class LobbyHarness : IDisposable
 		public int JoinAnonymous(uint lobbyId) => Run("Ans_JoinLobbyAnonymous", () => Xlo.GetLobbyManager().Req_JoinLobbyAnonymous(harness_.Info(lobbyId)));
 		public int JoinPassword(string userId, string password, uint lobbyId = 1) => Run("Ans_JoinLobby", () => Xlo.GetLobbyManager().Req_JoinLobbyPassword(userId, password, harness_.Info(lobbyId), null, 0));
 		public int Call(string answer, Func<ILobby, int> request) => Run(answer, () => request(Lobby));
+		public int InRoom(string answer, Func<IRoom, int> request) => Run(answer, () => request(Room));
 
 		void Answer(string name, int errorCode, object result)
 		{
@@ -168,8 +173,18 @@ sealed class LobbyHarness : IDisposable
 		public void Ans_GetTicketToJoinRoom(ILobby lobby, int errorCode, IJoinRoomTicket ticket, byte[] payload, int payloadSize, object context) => Answer("Ans_GetTicketToJoinRoom", errorCode, ticket);
 		public void Ans_GetTicketToJoinRoomAuto(ILobby lobby, int errorCode, IJoinRoomTicket ticket, bool matchMaking, byte[] payload, int payloadSize, object context) => Answer("Ans_GetTicketToJoinRoomAuto", errorCode, ticket);
 		public void Ans_CreateRoom(ILobby lobby, int errorCode, IJoinRoomTicket ticket, byte[] payload, int payloadSize, object context) => Answer("Ans_CreateRoom", errorCode, ticket);
-		public void Ans_JoinRoom(ILobby lobby, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) => Answer("Ans_JoinRoom", errorCode, room);
-		public void Ans_RestoreRoom(ILobby lobby, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) => Answer("Ans_RestoreRoom", errorCode, room);
+		public void Ans_JoinRoom(ILobby lobby, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) => Entered("Ans_JoinRoom", errorCode, room, userlist);
+		public void Ans_RestoreRoom(ILobby lobby, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) => Entered("Ans_RestoreRoom", errorCode, room, userlist);
+
+		void Entered(string name, int errorCode, IRoom room, IRoomUserList users)
+		{
+			if (errorCode == 0)
+			{
+				Room = room;
+				room.SetCallback(this);
+			}
+			Answer(name, errorCode, users);
+		}
 		public void OnDisconnected(ILobby lobby) => Answer("OnDisconnected", 0, lobby);
 		public void OnKicked(ILobby lobby, int reason, byte[] payload, int payloadSize) => Answer("OnKicked", reason, null);
 		public void OnNotice(ILobby lobby, string noticeMsg) => Answer("OnNotice", 0, noticeMsg);
@@ -179,5 +194,19 @@ sealed class LobbyHarness : IDisposable
 		public void OnAddLobbyUser(ILobby lobby, int errorCode, uint listId, uint position, ILobbyUser user, byte[] payload, int payloadSize) => Log.Add("OnAddLobbyUser " + position + " " + user.GetId());
 		public void OnUpdateLobbyUser(ILobby lobby, int errorCode, uint listId, uint position, ILobbyUser user, byte[] payload, int payloadSize) => Log.Add("OnUpdateLobbyUser " + position + " " + user.GetId());
 		public void OnRemoveLobbyUser(ILobby lobby, int errorCode, uint listId, ILobbyUser user, byte[] payload, int payloadSize) => Log.Add("OnRemoveLobbyUser " + user.GetId());
+
+		public void OnReceiveFromRoom(IRoom room, byte[] payload, int payloadSize) => Answer("Room.OnReceiveFromRoom", 0, payload);
+		public void OnReceiveFromUser(IRoom room, IRoomUser sender, byte[] payload, int payloadSize) => Answer("Room.OnReceiveFromUser", 0, Tuple.Create(sender, payload));
+		public void Ans_LeaveRoom(IRoom room, int errorCode, byte[] payload, int payloadSize, object context) => Answer("Ans_LeaveRoom", errorCode, null);
+		public void Ans_GetRoomUserList(IRoom room, int errorCode, IRoomUserList list, byte[] payload, int payloadSize, object context) => Answer("Ans_GetRoomUserList", errorCode, list);
+		public void Ans_SetRoomProperty(IRoom room, int errorCode, byte[] payload, int payloadSize, object context) => Answer("Ans_SetRoomProperty", errorCode, null);
+		public void Ans_SetRoomPassword(IRoom room, int errorCode, byte[] payload, int payloadSize, object context) => Answer("Ans_SetRoomPassword", errorCode, null);
+		public void OnDisconnected(IRoom room, IRestoreRoomTicket ticket) => Answer("Room.OnDisconnected", 0, ticket);
+		public void OnKicked(IRoom room, int reason, byte[] payload, int payloadSize) => Answer("Room.OnKicked", reason, null);
+		public void OnJoinRoomUser(IRoom room, IRoomUser user, byte[] payload, int payloadSize) => Log.Add("OnJoinRoomUser " + user.GetId());
+		public void OnLeaveRoomUser(IRoom room, IRoomUser user, byte[] payload, int payloadSize) => Log.Add("OnLeaveRoomUser " + user.GetId());
+		public void OnUpdateRoomProperty(IRoom room) => Log.Add("OnUpdateRoomProperty " + room.GetRoomTitle());
+		public void OnNotice(IRoom room, string noticeMsg) => Answer("Room.OnNotice", 0, noticeMsg);
+		public void OnNofifyNetworkStatus(IRoom room, Dictionary<ulong, int> status) => Log.Add("OnNofifyNetworkStatus " + string.Join(",", status.Select(p => p.Key + "=" + p.Value)));
 	}
 }

@@ -15,7 +15,7 @@ public class LobbyPushTests
 			Assert.Equal(0, alice.JoinPassword("alice", "wonderland"));
 			Assert.Equal(0, alice.Call("Ans_GetTicketToCreateRoom", l => l.Req_GetTicketToCreateRoom()));
 			ICreateRoomTicket ticket = (ICreateRoomTicket)alice.Result;
-			Assert.Equal("WELRIFEN:/p=XTCP;ip=127.0.0.1;port=24999", ticket.GetWELRIFENAddr());
+			Assert.Equal(h.Rooms.Address, ticket.GetWELRIFENAddr());
 			Assert.Equal(1u, ticket.GetLobbyId());
 			Assert.Equal(0, alice.Call("Ans_GetTicketToCreateRoom", l => l.Req_GetTicketToCreateRoom()));
 			Assert.NotEqual(ticket.GetRoomNo(), ((ICreateRoomTicket)alice.Result).GetRoomNo());

@@ -1,5 +1,6 @@
 // Example of the DRADAVIO client library: asks the directory server for the lobbies of a game, prints them,
-// joins the first one (anonymously, or with a user id and password) and prints its users and rooms.
+// joins the first one (anonymously, or with a user id and password) and prints its users and rooms; with a user,
+// it also creates a room, joins it, sends to it and leaves it.
 // Start the stand-in first (`dotnet run --project stubs/Servers -- 24100`), then
 // `dotnet run --project examples/Client -- 127.0.0.1 24100 [lobbyType] [gameNo] [userId password]`.
 using System;
@@ -11,9 +12,11 @@ static class Program
 	static IXLOClient client;
 	static ILobbyInfoList lobbies;
 	static ILobby lobby;
+	static IRoom room;
+	static object ticket;
 	static bool answered;
 
-	sealed class Callback : ILobbyManagerCallback, ILobbyCallback
+	sealed class Callback : ILobbyManagerCallback, ILobbyCallback, IRoomCallback
 	{
 		public void Ans_GetLobbyInfoList(ILobbyManager lobbyManager, int errorCode, ILobbyInfoList lobbyInfoList, object context)
 		{
@@ -73,11 +76,30 @@ static class Program
 		public void Ans_RealtimeRoomInfoList(ILobby l, int errorCode, IRoomInfoList roomInfoList, byte[] payload, int payloadSize, object context) { }
 		public void Ans_GetTotalLobbyUserCount(ILobby l, int errorCode, uint userCount, byte[] payload, int payloadSize, object context) { }
 		public void Ans_GetRealtimeLobbyUserList(ILobby l, int errorCode, ILobbyUserList lobbyUserList, byte[] payload, int payloadSize, object context) { }
-		public void Ans_GetTicketToCreateRoom(ILobby l, int errorCode, ICreateRoomTicket createRoomTicket, byte[] payload, int payloadSize, object context) { }
+		public void Ans_GetTicketToCreateRoom(ILobby l, int errorCode, ICreateRoomTicket createRoomTicket, byte[] payload, int payloadSize, object context) { Ticket(errorCode, createRoomTicket); }
 		public void Ans_GetTicketToJoinRoom(ILobby l, int errorCode, IJoinRoomTicket joinRoomTicket, byte[] payload, int payloadSize, object context) { }
 		public void Ans_GetTicketToJoinRoomAuto(ILobby l, int errorCode, IJoinRoomTicket joinRoomTicket, bool matchMaking, byte[] payload, int payloadSize, object context) { }
-		public void Ans_CreateRoom(ILobby l, int errorCode, IJoinRoomTicket joinRoomTicket, byte[] payload, int payloadSize, object context) { }
-		public void Ans_JoinRoom(ILobby l, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) { }
+		public void Ans_CreateRoom(ILobby l, int errorCode, IJoinRoomTicket joinRoomTicket, byte[] payload, int payloadSize, object context) { Ticket(errorCode, joinRoomTicket); }
+
+		void Ticket(int errorCode, object t)
+		{
+			answered = true;
+			ticket = errorCode == 0 ? t : null;
+			if (errorCode != 0)
+				Console.WriteLine("room ticket refused: error 0x" + errorCode.ToString("X"));
+		}
+
+		public void Ans_JoinRoom(ILobby l, int errorCode, IRoom joined, IRoomUserList userlist, byte[] payload, int payloadSize, object context)
+		{
+			answered = true;
+			Console.WriteLine(errorCode == 0 ? "joined room #" + joined.GetRoomNo() + " " + joined.GetRoomTitle() + ", " + userlist.GetCount() + " in it" : "room join failed: error 0x" + errorCode.ToString("X"));
+			if (errorCode == 0)
+			{
+				room = joined;
+				room.SetCallback(this);
+			}
+		}
+
 		public void Ans_RestoreRoom(ILobby l, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) { }
 		public void OnDisconnected(ILobby l) { Console.WriteLine("disconnected"); }
 		public void OnKicked(ILobby l, int reason, byte[] payload, int payloadSize) { Console.WriteLine("kicked: " + reason); }
@@ -88,6 +110,20 @@ static class Program
 		public void OnAddLobbyUser(ILobby l, int errorCode, uint listId, uint position, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { }
 		public void OnUpdateLobbyUser(ILobby l, int errorCode, uint listId, uint position, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { }
 		public void OnRemoveLobbyUser(ILobby l, int errorCode, uint listId, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { }
+
+		public void OnReceiveFromRoom(IRoom r, byte[] payload, int payloadSize) { Console.WriteLine("from the room: " + System.Text.Encoding.UTF8.GetString(payload)); }
+		public void OnReceiveFromUser(IRoom r, IRoomUser sender, byte[] payload, int payloadSize) { Console.WriteLine("from " + sender.GetId() + ": " + System.Text.Encoding.UTF8.GetString(payload)); }
+		public void Ans_LeaveRoom(IRoom r, int errorCode, byte[] payload, int payloadSize, object context) { answered = true; Console.WriteLine("left the room"); }
+		public void Ans_GetRoomUserList(IRoom r, int errorCode, IRoomUserList roomUserList, byte[] payload, int payloadSize, object context) { }
+		public void Ans_SetRoomProperty(IRoom r, int errorCode, byte[] payload, int payloadSize, object context) { }
+		public void Ans_SetRoomPassword(IRoom r, int errorCode, byte[] payload, int payloadSize, object context) { }
+		public void OnDisconnected(IRoom r, IRestoreRoomTicket restoreRoomTicket) { Console.WriteLine("room disconnected"); }
+		public void OnKicked(IRoom r, int reason, byte[] payload, int payloadSize) { Console.WriteLine("kicked from the room: " + reason); }
+		public void OnJoinRoomUser(IRoom r, IRoomUser roomUser, byte[] payload, int payloadSize) { Console.WriteLine(roomUser.GetId() + " joined the room"); }
+		public void OnLeaveRoomUser(IRoom r, IRoomUser roomUser, byte[] payload, int payloadSize) { Console.WriteLine(roomUser.GetId() + " left the room"); }
+		public void OnUpdateRoomProperty(IRoom r) { }
+		public void OnNotice(IRoom r, string noticeMsg) { Console.WriteLine("room notice: " + noticeMsg); }
+		public void OnNofifyNetworkStatus(IRoom r, System.Collections.Generic.Dictionary<ulong, int> networkStatusList) { }
 	}
 
 	// Sends a request, then polls and dispatches until its answer arrived (at most 10 s).
@@ -111,6 +147,18 @@ static class Program
 		return answered;
 	}
 
+	// A ticket to create a room, the room created and joined, a message sent to it, the room left.
+	static bool RoomTrip()
+	{
+		byte[] hello = System.Text.Encoding.UTF8.GetBytes("hello, room");
+		bool ok = Await(lobby.Req_GetTicketToCreateRoom()) && ticket != null
+			&& Await(lobby.Req_CreateRoom((ICreateRoomTicket)ticket, "Example room", 4, "")) && ticket is IJoinRoomTicket
+			&& Await(lobby.Req_JoinRoom((IJoinRoomTicket)ticket, "")) && room != null;
+		if (ok)
+			Console.WriteLine(room.Req_SendRoom(hello, hello.Length) == 0 ? "sent to the room: hello, room" : "send refused");
+		return ok && Await(room.Req_LeaveRoom());
+	}
+
 	static int Main(string[] args)
 	{
 		string ip = args.Length > 0 ? args[0] : "127.0.0.1";
@@ -128,6 +176,7 @@ static class Program
 			&& Await(args.Length > 5 ? manager.Req_JoinLobbyPassword(args[4], args[5], lobbies.At(0)) : manager.Req_JoinLobbyAnonymous(lobbies.At(0))) && lobby != null
 			&& Await(lobby.Req_GetLobbyUserList(0, 100, LobbyUserSort.LUS_JOINTIME_ASCEND, null))
 			&& Await(lobby.Req_GetRoomInfoList(0, 100, RoomInfoSort.RIS_ROOMNO_ASCEND, null))
+			&& (args.Length <= 5 || RoomTrip())
 			&& Await(lobby.Req_LeaveLobby());
 		client.Release();
 		return ok ? 0 : 1;

@@ -13,11 +13,7 @@ namespace Servers
 {
 	public sealed class LobbyServer : WelrifenHost
 	{
-		private delegate XRPC.IMessage Handler(Connection c, XRPC.IMessage args);
-
 		private readonly LobbySettings lobby_;
-		private readonly Dictionary<uint, KeyValuePair<Type, Handler>> handlers_ = new Dictionary<uint, KeyValuePair<Type, Handler>>();
-		private bool frozen_;
 
 		public LobbyServer(ServerState state, LobbySettings lobby) : base(state, (int)lobby.port)
 		{
@@ -50,28 +46,6 @@ namespace Servers
 			On<ReqArg_XL_Alive_1>("XL_Alive_1", (c, a) => new AnsArg_XL_Alive_1());
 			On<ReqArg_XL_Alive_1>("XL_Alive_2", (c, a) => { c.Push("XLC_Alive_1", null, 0); return null; });
 			state.Changed += RefreshViews;
-		}
-
-		private void On<T>(string name, Func<Connection, T, XRPC.IMessage> handler) where T : XRPC.IMessage, new()
-		{
-			handlers_[XRPC.Utils.GetXrpcFunctionNameHashValue(name)] = new KeyValuePair<Type, Handler>(typeof(T), (c, a) => handler(c, (T)a));
-		}
-
-		internal override void OnCall(Connection c, uint funcId, ushort seq, uint callFlag, uint checksum, BinaryReader reader)
-		{
-			KeyValuePair<Type, Handler> handler;
-			if (frozen_ || !handlers_.TryGetValue(funcId, out handler))
-				return;
-			if (checksum != XRPC.Utils.XrpcCheckSumGenerate(handler.Key))
-			{
-				c.Answer(funcId, seq, callFlag, (int)XRPC.ErrorCode.XRPC_CHECKSUM_ERROR, null);
-				return;
-			}
-			XRPC.IMessage args = (XRPC.IMessage)Activator.CreateInstance(handler.Key);
-			args.Load(reader);
-			XRPC.IMessage result = handler.Value(c, args);
-			if (result != null)
-				c.Answer(funcId, seq, callFlag, 0, result);
 		}
 
 		// A lobby whose state is above 2 (the ones the client's lobby list leaves out) refuses sessions.
@@ -193,7 +167,7 @@ namespace Servers
 			return ans;
 		}
 
-		private static void Set(object message, string field, object value)
+		internal static void Set(object message, string field, object value)
 		{
 			message.GetType().GetField(field).SetValue(message, value);
 		}
@@ -425,7 +399,7 @@ namespace Servers
 				viewId, position, m.usn, m.userId, m.nick, m.age, m.gender, m.avatarId);
 		}
 
-		private static T Fill<T>(T message, string[] fields, params object[] values)
+		internal static T Fill<T>(T message, string[] fields, params object[] values)
 		{
 			for (int i = 0; i < fields.Length; i++)
 				Set(message, fields[i], values[i]);
@@ -537,13 +511,6 @@ namespace Servers
 				m.connection.Push("XLC_UpdateLobbyUserToken_1", push);
 				return true;
 			}
-		}
-
-		// The lobby stops answering (a hung server): no answer, no push, connections stay open.
-		public void Freeze()
-		{
-			lock (state_.Gate)
-				frozen_ = true;
 		}
 
 		public uint LobbyId => lobby_.lobbyId;

@@ -1,8 +1,9 @@
 // Stand-in for the game's servers, on loopback: `dotnet run --project stubs/Servers -- <port>` starts the
 // directory server (CDS) on that port and a lobby server for each lobby of servers.json (beside the program),
-// on the lobby's port (0: a free one, which the CDS then reports).
+// on the lobby's port (0: a free one, which the CDS then reports), and a room server for each of roomServers.
 // Operator commands come on standard input, one a line:
 //   notice <lobbyId> <text> | kick <usn> [errorCode] | token <usn> | freeze <lobbyId> | quit
+// (notice and kick reach the lobby's users and the members of its rooms)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,23 +24,26 @@ namespace Servers
 			}
 			ServerState state = new ServerState(Settings.Load(Path.Combine(AppContext.BaseDirectory, "servers.json")));
 			List<LobbyServer> lobbies = state.Lobbies.Select(l => new LobbyServer(state, l)).ToList();
+			List<RoomServer> rooms = state.RoomServers.Select(r => new RoomServer(state, r)).ToList();
 			using (DirectoryServer cds = new DirectoryServer(state, port))
 			{
 				Console.WriteLine("CDS listening on 127.0.0.1:" + cds.Port);
 				foreach (LobbyServer lobby in lobbies)
 					Console.WriteLine("lobby " + lobby.LobbyId + " listening on 127.0.0.1:" + lobby.Port);
+				foreach (RoomServer room in rooms)
+					Console.WriteLine("room server listening on 127.0.0.1:" + room.Port);
 				string line;
 				while ((line = Console.ReadLine()) != null)
 				{
 					if (line.Trim() == "quit")
 						return;
-					Console.WriteLine(Command(lobbies, line));
+					Console.WriteLine(Command(lobbies, rooms, line));
 				}
 				Thread.Sleep(Timeout.Infinite);
 			}
 		}
 
-		public static string Command(List<LobbyServer> lobbies, string line)
+		public static string Command(List<LobbyServer> lobbies, List<RoomServer> rooms, string line)
 		{
 			string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length < 2)
@@ -51,10 +55,12 @@ namespace Servers
 					if (lobby == null || words.Length < 3)
 						return "no such lobby";
 					lobby.Notice(words[2]);
+					rooms.ForEach(r => r.Notice(lobby.LobbyId, words[2]));
 					return "ok";
 				case "kick":
 					int err = words.Length > 2 ? int.Parse(words[2]) : 0;
-					return lobbies.Any(l => l.Kick(ulong.Parse(words[1]), err)) ? "ok" : "no such user";
+					bool inRoom = rooms.Count(r => r.Kick(ulong.Parse(words[1]), err)) > 0;
+					return lobbies.Count(l => l.Kick(ulong.Parse(words[1]), err)) > 0 || inRoom ? "ok" : "no such user";
 				case "token":
 					return lobbies.Any(l => l.RenewToken(ulong.Parse(words[1]))) ? "ok" : "no such user";
 				case "freeze":

@@ -63,6 +63,7 @@ namespace Servers
 		private long nextJoinOrder_;
 		private uint nextRoomNo_ = 1;
 		private uint nextRoomId_ = 1;
+		private readonly HashSet<uint> handedOut_ = new HashSet<uint>();
 
 		public ServerState(Settings settings)
 		{
@@ -113,7 +114,14 @@ namespace Servers
 
 		internal uint NewRoomNo()
 		{
+			handedOut_.Add(nextRoomNo_);
 			return nextRoomNo_++;
+		}
+
+		// A create ticket's room number holds for one room.
+		internal bool TakeRoomNo(uint roomNo)
+		{
+			return handedOut_.Remove(roomNo);
 		}
 
 		// The address a room ticket names: the first room server of the settings.

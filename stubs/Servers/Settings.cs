@@ -38,6 +38,8 @@ namespace Servers
 	{
 		public string address { get; set; } = "127.0.0.1";
 		public uint port { get; set; }
+		// How long a member that dropped keeps its place (the restore ticket's validity), in milliseconds.
+		public int restoreMs { get; set; } = 60000;
 	}
 
 	public sealed class Settings

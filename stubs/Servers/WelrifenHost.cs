@@ -20,7 +20,11 @@ namespace Servers
 		private const byte FlagInternal = 0x01;
 		private const byte FlagSecure = 0x02;
 
+		private protected delegate XRPC.IMessage Handler(Connection c, XRPC.IMessage args);
+
 		protected readonly ServerState state_;
+		private readonly Dictionary<uint, KeyValuePair<Type, Handler>> handlers_ = new Dictionary<uint, KeyValuePair<Type, Handler>>();
+		private bool frozen_;
 		private readonly TcpListener listener_;
 		private readonly List<Connection> connections_ = new List<Connection>();
 		private uint nextPeerId_ = 100;
@@ -35,8 +39,38 @@ namespace Servers
 
 		public int Port => ((IPEndPoint)listener_.LocalEndpoint).Port;
 
-		// A request or one-way call from a client; runs under the state's lock.
-		internal abstract void OnCall(Connection connection, uint funcId, ushort seq, uint callFlag, uint checksum, BinaryReader args);
+		private protected void On<T>(string name, Func<Connection, T, XRPC.IMessage> handler) where T : XRPC.IMessage, new()
+		{
+			handlers_[XRPC.Utils.GetXrpcFunctionNameHashValue(name)] = new KeyValuePair<Type, Handler>(typeof(T), (c, a) => handler(c, (T)a));
+		}
+
+		// A request or one-way call from a client, to the handler its name was registered with; runs under the state's lock.
+		private void OnCall(Connection c, uint funcId, ushort seq, uint callFlag, uint checksum, BinaryReader reader)
+		{
+			KeyValuePair<Type, Handler> handler;
+			if (frozen_ || !handlers_.TryGetValue(funcId, out handler))
+				return;
+			if (checksum != XRPC.Utils.XrpcCheckSumGenerate(handler.Key))
+			{
+				c.Answer(funcId, seq, callFlag, (int)XRPC.ErrorCode.XRPC_CHECKSUM_ERROR, null);
+				return;
+			}
+			XRPC.IMessage args = (XRPC.IMessage)Activator.CreateInstance(handler.Key);
+			args.Load(reader);
+			XRPC.IMessage result = handler.Value(c, args);
+			if (result != null)
+				c.Answer(funcId, seq, callFlag, 0, result);
+		}
+
+		// A message a client sends through the host to another client of the session (RouteMsg); runs under the state's lock.
+		internal virtual void OnRoute(Connection from, uint recverId, byte[] payload) { }
+
+		// The host stops answering (a hung server): no answer, no push, connections stay open.
+		public void Freeze()
+		{
+			lock (state_.Gate)
+				frozen_ = true;
+		}
 
 		// A client's connection ended; runs under the state's lock.
 		internal virtual void OnClosed(Connection connection) { }
@@ -142,9 +176,18 @@ namespace Servers
 			c.SendUserFrame(memory.GetByteArray());
 		}
 
-		// [HPSP command][user command][XRPC ...]
+		// [HPSP command][user command][XRPC ...]; a RouteMsg (command, sender, receiver, context, flags) goes on to its receiver.
 		private void Received(Connection c, byte[] payload)
 		{
+			if (payload.Length > RouteMsg.GetHeaderSize() && payload[0] == Header.HPSP_CMDID_ROUTE_MSG)
+			{
+				lock (state_.Gate)
+				{
+					if (!c.closed_ && !frozen_)
+						OnRoute(c, (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(payload, 5)), payload);
+				}
+				return;
+			}
 			if (payload.Length < 2 || payload[0] != Header.HPSP_CMDID_DIRECT_MSG)
 				return;
 			BinaryReader reader = new BinaryReader(new MemoryStream(payload, 2, payload.Length - 2));
@@ -244,12 +287,23 @@ namespace Servers
 		// A call of the server to the client (a push); the client answers none.
 		internal void Push(string funcName, XRPC.IMessage args, uint checksum)
 		{
+			PushCall(funcName, args == null ? null : args.Save, checksum);
+		}
+
+		// The room pushes' argument classes are XDR messages.
+		internal void Push(string funcName, XDR.IMessage args)
+		{
+			PushCall(funcName, args.Save, XRPC.Utils.XrpcCheckSumGenerate(args.GetType()));
+		}
+
+		private void PushCall(string funcName, Action<BinaryWriter> save, uint checksum)
+		{
 			MemoryStream stream = new MemoryStream();
 			BinaryWriter writer = new BinaryWriter(stream);
 			XRPC.Utils.AssembleXrpcRequestHeader(writer, XRPC.Utils.GetXrpcFunctionNameHashValue(funcName), 0, false, crypto_ != null ? Flag.XPNF_SECURE : 0);
 			writer.Write(IPAddress.HostToNetworkOrder((int)checksum));
-			if (args != null)
-				args.Save(writer);
+			if (save != null)
+				save(writer);
 			writer.Flush();
 			SendDirect(stream.ToArray());
 		}
@@ -257,6 +311,14 @@ namespace Servers
 		internal void Push(string funcName, XRPC.IMessage args)
 		{
 			Push(funcName, args, XRPC.Utils.XrpcCheckSumGenerate(args.GetType()));
+		}
+
+		// A routed message as it came in, with the sender the host knows it by.
+		internal void Forward(byte[] payload, uint senderId)
+		{
+			byte[] copy = (byte[])payload.Clone();
+			BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)senderId)).CopyTo(copy, 1);
+			SendUserFrame(copy);
 		}
 
 		// Ends the session: NotiCloseSession, then the connection closes.
