@@ -42,9 +42,9 @@ sealed class LobbyHarness : IDisposable
 	}
 
 	// A client whose user joined the lobby by its password (an account of the settings).
-	public Client Member(string userId, uint lobbyId = 1)
+	public Client Member(string userId, uint lobbyId = 1, bool secure = false)
 	{
-		Client c = NewClient();
+		Client c = NewClient(secure);
 		if (c.JoinPassword(userId, State.Accounts.First(a => a.userId == userId).password, lobbyId) != 0)
 			throw new InvalidOperationException(userId + " could not join");
 		return c;

@@ -11,9 +11,11 @@ public class RoomTests
 	static readonly byte[] Hello = Encoding.UTF8.GetBytes("hello");
 
 	// Alice gets a create ticket, creates the room and joins it; the others join it with tickets from the lobby.
-	static LobbyHarness.Client[] InRoom(LobbyHarness h, string password, params string[] userIds)
+	static LobbyHarness.Client[] InRoom(LobbyHarness h, string password, params string[] userIds) => InRoom(h, password, false, userIds);
+
+	static LobbyHarness.Client[] InRoom(LobbyHarness h, string password, bool secure, params string[] userIds)
 	{
-		LobbyHarness.Client[] clients = userIds.Select(u => h.Member(u)).ToArray();
+		LobbyHarness.Client[] clients = userIds.Select(u => h.Member(u, 1, secure)).ToArray();
 		LobbyHarness.Client alice = clients[0];
 		Assert.Equal(0, alice.Call("Ans_GetTicketToCreateRoom", l => l.Req_GetTicketToCreateRoom()));
 		ICreateRoomTicket create = (ICreateRoomTicket)alice.Result;
@@ -50,18 +52,24 @@ public class RoomTests
 		}
 	}
 
-	[Fact]
-	public void SendToTheRoomAndToOneUserThroughTheHost()
+	static IRoomUser User(IRoom room, string userId)
+	{
+		return Enumerable.Range(0, room.GetRoomUserList().GetCount()).Select(i => room.GetRoomUserList().At(i)).First(u => u.GetId() == userId);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void SendToTheRoomAndToOneUserThroughTheHost(bool secure)
 	{
 		using (LobbyHarness h = new LobbyHarness())
 		{
-			LobbyHarness.Client[] c = InRoom(h, "", "alice", "bob", "carol");
+			LobbyHarness.Client[] c = InRoom(h, "", secure, "alice", "bob", "carol");
 			Assert.Equal(0, c[0].Room.Req_SendRoom(Hello, Hello.Length));
 			Assert.True(c[1].Got("Room.OnReceiveFromRoom") && c[2].Got("Room.OnReceiveFromRoom"));
 			Assert.Equal(Hello, c[1].Result);
 
-			IRoomUser alice = Enumerable.Range(0, c[1].Room.GetRoomUserList().GetCount()).Select(i => c[1].Room.GetRoomUserList().At(i)).First(u => u.GetId() == "alice");
-			Assert.Equal(0, c[1].Room.Req_SendUser(alice, Hello, Hello.Length));
+			Assert.Equal(0, c[1].Room.Req_SendUser(User(c[1].Room, "alice"), Hello, Hello.Length));
 			Assert.True(c[0].Got("Room.OnReceiveFromUser"));
 			Tuple<IRoomUser, byte[]> got = (Tuple<IRoomUser, byte[]>)c[0].Result;
 			Assert.Equal("bob", got.Item1.GetId());
@@ -129,6 +137,27 @@ public class RoomTests
 			bob.Room.Disconnect();
 			Assert.True(c[0].Got("OnLeaveRoomUser bob"));
 			Assert.Equal(ErrorCode.DRADAVIO_RE_REJECTED_RESTORE_SESSION, bob.Call("Ans_RestoreRoom", l => l.Req_RestoreRoom(ticket)));
+		}
+	}
+
+	// Lobby and room dropped: the restored lobby gives the room's restore ticket; the member comes back with its new lobby token
+	// and is still reached under the id the others know it by.
+	[Fact]
+	public void RestoreWithTheTicketOfTheRestoredLobby()
+	{
+		using (LobbyHarness h = new LobbyHarness())
+		{
+			LobbyHarness.Client[] c = InRoom(h, "", "alice", "bob");
+			c[1].Room.Disconnect();
+			c[1].Lobby.Disconnect();
+			Assert.True(h.Pump(() => { lock (h.State.Gate) return h.State.Restores.Count == 1; }));
+
+			LobbyHarness.Client bob = h.NewClient();
+			Assert.Equal(0, bob.Run("Ans_RestoreLobby", () => bob.Xlo.GetLobbyManager().Req_RestoreLobbyPassword("bob", "builder", h.Info(1), null, 0)));
+			Assert.Equal(0, bob.Call("Ans_RestoreRoom", l => l.Req_RestoreRoom(bob.RestoreTickets.At(0))));
+			Assert.Equal("bob", bob.Room.GetMyRoomUser().GetId());
+			Assert.Equal(0, c[0].Room.Req_SendUser(User(c[0].Room, "bob"), Hello, Hello.Length));
+			Assert.True(bob.Got("Room.OnReceiveFromUser"));
 		}
 	}
 
