@@ -48,7 +48,7 @@ public class XdrMessageTests
 	[Fact]
 	public void EveryGameMessageRoundTripsThroughSaveAndLoad()
 	{
-		Assert.Equal(12, Messages.Length);
+		Assert.Equal(16, Messages.Length);
 		foreach(var type in Messages) {
 			var original = (XDR.IMessage)Fill(type, 1);
 			original.SetSubMessageFlag(false);

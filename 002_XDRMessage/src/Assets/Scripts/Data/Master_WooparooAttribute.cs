@@ -1,0 +1,4 @@
+public class Master_WooparooAttribute
+{
+	public string name;
+}
