@@ -5,7 +5,7 @@ internal class RequestItem
   private DRADAVIO.Client.RequestTimeoutResultQueue timeoutReqQueue_;
   public uint id_ = uint.MaxValue;
   private int timeout_;
-  private Timer timer_;
+  private System.Threading.Timer timer_;
   public object context_;
 
   public RequestItem(
@@ -20,7 +20,7 @@ internal class RequestItem
     timeout_ = timeout;
     if (0 >= timeout_)
       return;
-    timer_ = new Timer(new TimerCallback(OnRequestTimeOut), (object) null, timeout_, -1);
+    timer_ = new System.Threading.Timer(new TimerCallback(OnRequestTimeOut), (object) null, timeout_, -1);
   }
 
   public void OnRequestTimeOut(object state)
@@ -33,6 +33,6 @@ internal class RequestItem
     if (timer_ == null)
       return;
     timer_.Change(-1, -1);
-    timer_ = (Timer) null;
+    timer_ = (System.Threading.Timer) null;
   }
 }
