@@ -11,6 +11,7 @@ static partial class Program
 		DownloadScene();
 		LogNCrashScene();
 		PatchScene();
+		HolyEvolutionScene();
 	}
 
 	// A scene object carrying MapLoader, and the prefab its path names in Resources.

@@ -24,6 +24,7 @@ public sealed class GameServer : IDisposable
 	readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
 
 	public string url { get; private set; }
+	public List<XDR.IMessage> requests = new List<XDR.IMessage>();	// what arrived, in order (lock the server to read)
 
 	public GameServer()
 	{
@@ -77,9 +78,9 @@ public sealed class GameServer : IDisposable
 		}
 	}
 
-	byte[] Answer(Player player, byte[] requests)
+	byte[] Answer(Player player, byte[] body)
 	{
-		var reader = new BinaryReader(new MemoryStream(requests));
+		var reader = new BinaryReader(new MemoryStream(body));
 		var answers = new MemoryStream();
 		var writer = new BinaryWriter(answers);
 		while(reader.BaseStream.Position < reader.BaseStream.Length) {
@@ -88,7 +89,9 @@ public sealed class GameServer : IDisposable
 			reader.BaseStream.Position = start;
 			switch(id) {
 			case WOOPAROOMT_REQ_STAR2_LIST_MAGIC_ELEMENT.nMsgID:
-				new WOOPAROOMT_REQ_STAR2_LIST_MAGIC_ELEMENT().Load(reader);
+				var ask = new WOOPAROOMT_REQ_STAR2_LIST_MAGIC_ELEMENT();
+				ask.Load(reader);
+				this.requests.Add(ask);
 				var list = new WOOPAROOMT_RES_STAR2_LIST_MAGIC_ELEMENT();
 				list.counts = new Dictionary<ushort, ushort>(player.stones);
 				list.Save(writer);
@@ -96,6 +99,7 @@ public sealed class GameServer : IDisposable
 			case WOOPAROOMT_REQ_STAR2_EVOLVE.nMsgID:
 				var request = new WOOPAROOMT_REQ_STAR2_EVOLVE();
 				request.Load(reader);
+				this.requests.Add(request);
 				var evolve = new WOOPAROOMT_RES_STAR2_EVOLVE();
 				evolve.unError = Evolve(player, request.targetinstanceNo);
 				evolve.Save(writer);

@@ -79,6 +79,10 @@ namespace UnityEngine
 		{
 			for(var type = GetType(); type != typeof(Object); type = type.BaseType) {
 				foreach(var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if(field.GetValue(this) is Object[]) {
+						field.SetValue(this, RemapArray((Object[])field.GetValue(this), map));
+						continue;
+					}
 					var value = field.GetValue(this) as Object;
 					Object mapped;
 					if((object)value != null && map.TryGetValue(value, out mapped)) {
