@@ -18,7 +18,7 @@ static partial class Program
 
 			Console.WriteLine("open the popup for " + owned[1]._name + ":");
 			UIHolyEvolution.instance.Show(owned[1]);
-			Settle(scene);
+			RunFrames();
 			var popup = UIHolyEvolution.instance;
 			PrintPopup(popup);
 
@@ -31,13 +31,18 @@ static partial class Program
 			Console.WriteLine("  CommonPopup: \"" + CommonPopup.instance._block.FindPiece<PatchBlock.Text>("Text").text + "\"; tap BtnLeft:");
 			scene.Tap(-100, -360);
 			Console.WriteLine("  UIHolyEvolutionPopup: \"" + PopupText() + "\"");
-			Settle(scene);
+			RunFrames();
 			PrintRequests(scene);
 			Console.WriteLine("  UIHolyEvolutionPopup: \"" + PopupText() + "\"; tap BtnOk:");
 			scene.Tap(0, -360);
 			Console.WriteLine("  popup " + (popup.gameObject.activeSelf ? "open" : "closed") + ", bag opened " + scene.bagOpened.Count + ", map camera " + (scene.mapCamera.enabled ? "on" : "off"));
 			Console.WriteLine("  game data: instance 1 " + (GameData.data._ownedWooparoos.ContainsKey(1) ? "kept" : "removed") + ", habitat status " + GameData.data._mapInfo._habitats[50]._productionStatus._status);
 			Console.WriteLine("  server: stones " + Counts(player.stones) + "; instance 1 is now " + MasterData.data.wooparoos[player.wooparoos[1]].name);
+			Console.WriteLine("open the popup again and press the back key:");
+			popup.Show(owned[1]);
+			RunFrames();
+			BackKey();
+			Console.WriteLine("  popup " + (popup.gameObject.activeSelf ? "open" : "closed") + ", map camera " + (scene.mapCamera.enabled ? "on" : "off"));
 		}
 
 		Console.WriteLine("-- second run: the stones are spent elsewhere before the evolve");
@@ -46,7 +51,7 @@ static partial class Program
 			var player = scene.server["player2"];
 			player.stones = new System.Collections.Generic.Dictionary<ushort, ushort> { { 1, 4 }, { 6, 2 }, { 8, 2 }, { 10, 1 } };
 			UIHolyEvolution.instance.Show(owned[0]);
-			Settle(scene);
+			RunFrames();
 			PrintPopup(UIHolyEvolution.instance);
 			lock (scene.server) {
 				player.stones[1] = 1;
@@ -54,7 +59,7 @@ static partial class Program
 			Console.WriteLine("server stones now " + Counts(player.stones) + "; tap BtnHolyEvolution, then BtnLeft:");
 			scene.Tap(0, -420);
 			scene.Tap(-100, -360);
-			Settle(scene);
+			RunFrames();
 			PrintRequests(scene);
 			Console.WriteLine("  CommonPopup: \"" + CommonPopup.instance._block.FindPiece<PatchBlock.Text>("Text").text + "\"; popup " + (UIHolyEvolution.instance.gameObject.activeSelf ? "open" : "closed") + ", instance 1 " + (GameData.data._ownedWooparoos.ContainsKey(1) ? "kept" : "removed"));
 			Console.WriteLine("  server: stones " + Counts(player.stones));
@@ -68,12 +73,19 @@ static partial class Program
 		NetworkDispatcher.AddMessageHandler(typeof(WOOPAROOMT_RES_STAR2_EVOLVE), m => Console.WriteLine("  answer " + m.GetName() + ": error " + ((WOOPAROOMT_RES_STAR2_EVOLVE)m).unError), true);
 	}
 
-	static void Settle(HolyEvolutionScene scene)
+	static void RunFrames()
 	{
 		for (int i = 0; i < 30; i++) {
 			PlayerLoop.Frame();
 			System.Threading.Thread.Sleep(5);
 		}
+	}
+
+	static void BackKey()
+	{
+		Input.SetKeysDown(KeyCode.Escape);
+		PlayerLoop.Frame();
+		Input.SetKeysDown();
 	}
 
 	static string Counts(System.Collections.Generic.IDictionary<ushort, ushort> counts)

@@ -105,6 +105,21 @@ public class HolyEvolutionTests : IDisposable
 	}
 
 	[Fact]
+	public void TheBackKeyClosesTheTopPopupOnly()
+	{
+		Open(_scene.owned[0]);
+		_scene.Tap(0, -420);
+		Input.SetKeysDown(KeyCode.Escape);
+		PlayerLoop.Frame();
+		Assert.False(CommonPopup.instance.gameObject.activeSelf);
+		Assert.True(_popup.gameObject.activeSelf);
+		PlayerLoop.Frame();
+		Input.SetKeysDown();
+		Assert.False(_popup.gameObject.activeSelf);
+		Assert.True(_scene.mapCamera.enabled);
+	}
+
+	[Fact]
 	public void NoAnswerInTenSecondsShowsTryLaterAndCloses()
 	{
 		Open(_scene.owned[0]);

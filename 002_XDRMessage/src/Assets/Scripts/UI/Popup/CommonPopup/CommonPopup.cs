@@ -70,6 +70,7 @@ public class CommonPopup : UIBasePopup
 	protected override void OnDestroy()
 	{
 		_instance = null;
+		base.OnDestroy();
 	}
 
 	public PatchBlock _block;

@@ -61,6 +61,7 @@ public class UIHolyEvolutionPopup : UIBasePopup
 	protected override void OnDestroy()
 	{
 		_instance = null;
+		base.OnDestroy();
 	}
 
 	public PatchBlock _block;
