@@ -9,7 +9,7 @@ namespace DRADAVIO.Client
     private string welrifenAddr_;
     private byte sessionType_;
     private bool isValid_;
-    private Timer invalidTimer_;
+    private System.Threading.Timer invalidTimer_;
 
     public RestoreRoomTicket(uint lobbyId, uint roomId, string welrifenAddr, byte sessionType)
     {
@@ -18,7 +18,7 @@ namespace DRADAVIO.Client
       welrifenAddr_ = welrifenAddr;
       sessionType_ = sessionType;
       isValid_ = true;
-      invalidTimer_ = new Timer(new TimerCallback(OnInvalidTime), (object) 0, 60000, -1);
+      invalidTimer_ = new System.Threading.Timer(new TimerCallback(OnInvalidTime), (object) 0, 60000, -1);
     }
 
     public uint GetRoomId()
