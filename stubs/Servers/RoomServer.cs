@@ -23,7 +23,7 @@ namespace Servers
 			public RoomRecord room;
 			public Connection connection;
 			public uint welrifenId;
-			public Timer expiry;
+			public System.Threading.Timer expiry;
 		}
 
 		private readonly RoomServerSettings settings_;
@@ -163,7 +163,7 @@ namespace Servers
 				return;
 			member.connection = null;
 			NotifyNetworkStatus(member);
-			member.expiry = new Timer(_ =>
+			member.expiry = new System.Threading.Timer(_ =>
 			{
 				lock (state_.Gate)
 				{
