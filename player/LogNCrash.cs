@@ -60,7 +60,8 @@ static partial class Program
 		for(; seen < logs.Count; ++seen) {
 			var log = logs[seen];
 			Console.WriteLine("collector got: " + log["logLevel"] + " " + log["logType"] + " \"" + log["body"] + "\""
-				+ (log["AddCustomField"] != null ? " AddCustomField=" + log["AddCustomField"] : ""));
+				+ (log["AddCustomField"] != null ? " AddCustomField=" + log["AddCustomField"] : "")
+				+ (log["logType"].ToString() == "HANDLED" ? " dump: " + System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(log["DmpData"].ToString())).Split('\n')[0] : ""));
 		}
 		return seen;
 	}

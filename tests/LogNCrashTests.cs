@@ -24,7 +24,7 @@ public class LogNCrashTests : IDisposable
 		LogNCrashCustomField.Instance._removeAll();
 		Start(Path.Combine(AppContext.BaseDirectory, "logsconf.json"));
 		// the first log after the settings answer sends the ones held during it: every test starts past that
-		LogNCrash.SendDebug("started");
+		LogNCrash.SendInfo("started");
 		Received(2);
 	}
 
@@ -86,12 +86,9 @@ public class LogNCrashTests : IDisposable
 
 		LogNCrash.SendInfo("i");
 		LogNCrash.SendWarn("w");
-		LogNCrash.SendError("e");
-		LogNCrash.SendFatal("f");
-		LogNCrash.SendDebug("d");
 
-		var logs = Received(7).Skip(2).OrderBy(l => Field(l, "body")).ToList();
-		Assert.Equal(new[] { "DEBUG", "ERROR", "FATAL", "INFO", "WARN" }, logs.Select(l => Field(l, "logLevel")));
+		var logs = Received(4).Skip(2).OrderBy(l => Field(l, "body")).ToList();
+		Assert.Equal(new[] { "INFO", "WARN" }, logs.Select(l => Field(l, "logLevel")));
 		foreach(var log in logs) {
 			Assert.Equal("sample-appkey", Field(log, "projectName"));
 			Assert.Equal("1.0.0", Field(log, "projectVersion"));
@@ -125,13 +122,16 @@ public class LogNCrashTests : IDisposable
 	{
 		new GameObject("Sample").AddComponent<SampleScript>();
 
-		Click("NULLPointException", "NULLPointException", "Error", "Error", "Warn", "Warn");
+		Click("NULLPointException", "NULLPointException", "DivideByZeroException", "Error", "Error", "Warn", "Warn", "Handled warn");
 
-		var logs = Received(6).Skip(2).OrderBy(l => Field(l, "body")).ToList();
-		Assert.Equal(new[] { "ERROR", "FATAL", "WARN", "WARN" }, logs.Select(l => Field(l, "logLevel")));
-		Assert.Equal("Error", Field(logs[0], "body"));
-		Assert.StartsWith("NullReferenceException:", Field(logs[1], "body"));
-		Assert.Equal(new[] { "Warn : 0", "Warn : 1" }, logs.Skip(2).Select(l => Field(l, "body")));
+		var logs = Received(8).Skip(2).OrderBy(l => Field(l, "body")).ToList();
+		Assert.Equal(new[] { "FATAL", "ERROR", "WARN", "FATAL", "WARN", "WARN" }, logs.Select(l => Field(l, "logLevel")));
+		Assert.StartsWith("DivideByZeroException:", Field(logs[0], "body"));
+		Assert.Equal("Error", Field(logs[1], "body"));
+		Assert.Equal("HANDLED", Field(logs[2], "logType"));
+		Assert.StartsWith("IndexOutOfRangeException:", Encoding.UTF8.GetString(Convert.FromBase64String(Field(logs[2], "DmpData"))));
+		Assert.StartsWith("NullReferenceException:", Field(logs[3], "body"));
+		Assert.Equal(new[] { "Warn : 0", "Warn : 1" }, logs.Skip(4).Select(l => Field(l, "body")));
 	}
 
 	[Fact]

@@ -55,6 +55,7 @@ public class SampleScript : MonoBehaviour {
     void Function4() 
     {              
         int[] arry = new int[1];
+        arry[0] = 1 / arry[0];
     }
 
 
@@ -112,6 +113,7 @@ public class SampleScript : MonoBehaviour {
         {   
             try{
                 int[] arry = new int[1];
+                arry[1] = 5;
             } catch (System.Exception e)
             {
                 LogNCrash.SendInfo("Handled Exception", e);
@@ -122,6 +124,7 @@ public class SampleScript : MonoBehaviour {
         {   
             try{
                 int[] arry = new int[1];
+                arry[1] = 5;
             } catch (System.Exception e)
             {
                 LogNCrash.SendWarn("Handled Exception", e);
@@ -132,6 +135,7 @@ public class SampleScript : MonoBehaviour {
         {   
             try{
                 int[] arry = new int[1];
+                arry[1] = 5;
             } catch (System.Exception e)
             {
                 LogNCrash.SendError("Handled Exception", e);
@@ -142,6 +146,7 @@ public class SampleScript : MonoBehaviour {
         {   
             try{
                 int[] arry = new int[1];
+                arry[1] = 5;
             } catch (System.Exception e)
             {
                 LogNCrash.SendFatal("Handled Exception", e);
@@ -152,6 +157,7 @@ public class SampleScript : MonoBehaviour {
         {   
             try{
                 int[] arry = new int[1];
+                arry[1] = 5;
             } catch (System.Exception e)
             {
                 LogNCrash.SendDebug("Handled Exception", e);

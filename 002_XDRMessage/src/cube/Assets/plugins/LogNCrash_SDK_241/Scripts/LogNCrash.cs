@@ -30,11 +30,8 @@ namespace Toast.LogNCrash
 		public static void SendInfo( string msg, Exception e ) { LogNCrashManager.Instance.Info( msg, e ); }
 		public static void SendWarn( string msg ) { LogNCrashManager.Instance.Warn( msg ); }
 		public static void SendWarn( string msg, Exception e ) { LogNCrashManager.Instance.Warn( msg, e ); }
-		public static void SendError( string msg ) { LogNCrashManager.Instance.Error( msg ); }
 		public static void SendError( string msg, Exception e ) { LogNCrashManager.Instance.Error( msg, e ); }
-		public static void SendFatal( string msg ) { LogNCrashManager.Instance.Fatal( msg ); }
 		public static void SendFatal( string msg, Exception e ) { LogNCrashManager.Instance.Fatal( msg, e ); }
-		public static void SendDebug( string msg ) { LogNCrashManager.Instance.Debug( msg ); }
 		public static void SendDebug( string msg, Exception e ) { LogNCrashManager.Instance.Debug( msg, e ); }
 
 		public static void AddCustomField( string key, string val ) {
