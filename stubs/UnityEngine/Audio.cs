@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's AudioClip and AudioSource: this host has no sound; a source plays a clip
-// for the clip's length of game time (isPlaying) and remembers the clip it last played.
+// Stand-in for UnityEngine's AudioClip and AudioSource: this host has no sound, so a source plays nothing.
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -9,15 +8,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		float _until;
-
-		public AudioClip clip { get; set; }
-		public bool isPlaying { get { return Time.time < _until; } }
-
 		public void PlayOneShot(AudioClip clip)
 		{
-			this.clip = clip;
-			_until = Time.time + clip.length;
 		}
 	}
 }

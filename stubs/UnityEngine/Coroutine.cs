@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutines: MonoBehaviour.StartCoroutine steps the routine once a frame after Update;
-// it waits on null (a frame), WaitForSeconds (game time), a WWW (until done) and a nested routine.
+// it waits on null (a frame), WaitForSeconds (game time) and a WWW (until done).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -21,11 +21,8 @@ namespace UnityEngine
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal Stack<IEnumerator> _routines = new Stack<IEnumerator>();
+		internal IEnumerator _routine;
 		internal object _waitingFor;
-		internal bool _done;
-
-		internal override bool keepWaiting { get { return !_done; } }
 
 		// Steps the routine until it yields something to wait for; says whether it still runs.
 		internal bool Step()
@@ -35,29 +32,14 @@ namespace UnityEngine
 			if((instruction != null && instruction.keepWaiting) || (www != null && !www.isDone)) {
 				return true;
 			}
-			while(_routines.Count > 0) {
-				var routine = _routines.Peek();
-				bool more;
-				try {
-					more = routine.MoveNext();
-				} catch(System.Exception e) {
-					Debug.LogException(e);
-					_routines.Clear();
-					break;
+			try {
+				if(_routine.MoveNext()) {
+					_waitingFor = _routine.Current;
+					return true;
 				}
-				if(!more) {
-					_routines.Pop();
-					continue;
-				}
-				_waitingFor = routine.Current;
-				var nested = _waitingFor as IEnumerator;
-				if(nested != null) {
-					_routines.Push(nested);
-					continue;
-				}
-				return true;
+			} catch(System.Exception e) {
+				Debug.LogException(e);
 			}
-			_done = true;
 			return false;
 		}
 	}
@@ -69,14 +51,12 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var coroutine = new Coroutine();
-			coroutine._routines.Push(routine);
+			coroutine._routine = routine;
 			if(coroutine.Step()) {
 				_coroutines.Add(coroutine);
 			}
 			return coroutine;
 		}
-
-		public void StopAllCoroutines() { _coroutines.Clear(); }
 
 		internal void StepCoroutines()
 		{

@@ -46,11 +46,12 @@ namespace UnityEngine
 
 		internal virtual void OnDestroyObject() { _destroyed = true; }
 
-		/// <summary>Copies the object; a GameObject is copied with its components and children, and references inside the copied hierarchy point at the copies, as Unity does.</summary>
+		/// <summary>Copies the object, named "<name>(Clone)"; a GameObject is copied with its components and children, and references inside the copied hierarchy point at the copies, as Unity does.</summary>
 		public static Object Instantiate(Object original)
 		{
 			var map = new Dictionary<Object, Object>();
 			Object copy = original.CloneInto(map);
+			copy.name = original.name + "(Clone)";
 			foreach(var pair in map) {
 				pair.Value.RemapFields(pair.Key, map);
 			}
