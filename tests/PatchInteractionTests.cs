@@ -45,6 +45,11 @@ public class PatchInteractionTests
 			Assert.Equal(0.25f, slider._value, 3);
 			scene.Finger(PatchInputScene.Line(Up * 50, Up * 50 + Right * 40, 4));
 			Assert.Equal(1f, toggle._value);
+
+			scene.Finger(Enumerable.Repeat(Up * 150, 13).ToArray());
+			Assert.Equal(1f, check._value);
+			scene.Finger(PatchInputScene.Line(Up * 150, Up * 150 + Right * 2, 2));
+			Assert.Equal(0f, check._value);
 		}
 	}
 
@@ -206,6 +211,11 @@ public class PatchInteractionTests
 			Assert.Equal(2, shown._patch._lineCount);
 			Assert.Equal(32f, contents._ui._extent.y);
 			Assert.Equal(new[] { "OnChange" }, scene.events.fired);
+
+			scene.Finger(Up * -350, Up * -350);
+			scene.Finger(Up * 300, Up * 300);
+			Assert.False(view._inputting);
+			Assert.Equal(new[] { "OnChange", "OnChange" }, scene.events.fired);
 		}
 	}
 

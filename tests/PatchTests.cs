@@ -75,14 +75,15 @@ public class PatchTests
 			PatchForms.Escape[] escapes;
 			var colors = new Color32[0];
 			var fonts = new System.Collections.Generic.List<int>();
-			string formed = PatchForms.Parse("A<b>B</b><h=20>C</h><c=ff0000ff>D</c><n>E</n>x<<y", PatchBehaviour._worker._fonts[0], out escapes, ref colors, fonts);
+			string formed = PatchForms.Parse("A<b>B</b><h=20>C</h><c=ff0000ff>D</c><n>E</n>x<<y<b>F</b>", PatchBehaviour._worker._fonts[0], out escapes, ref colors, fonts);
 
-			Assert.Equal("A\uFFFFB\uFFFE\uFFFFC\uFFFE\uFFFFD\uFFFE\uFFFFE\uFFFEx<y", formed);
-			Assert.Equal(new[] { PatchForms.Style.Font, PatchForms.Style.Font, PatchForms.Style.Color, PatchForms.Style.Align }, escapes.Select(e => e._style));
+			Assert.Equal("A\uFFFFB\uFFFE\uFFFFC\uFFFE\uFFFFD\uFFFE\uFFFFE\uFFFEx<y\uFFFFF\uFFFE", formed);
+			Assert.Equal(new[] { PatchForms.Style.Font, PatchForms.Style.Font, PatchForms.Style.Color, PatchForms.Style.Align, PatchForms.Style.Font }, escapes.Select(e => e._style));
 			var bold = PatchBehaviour._worker._fonts[escapes[0]._value];
 			var big = PatchBehaviour._worker._fonts[escapes[1]._value];
 			Assert.True(bold._bold && bold._height == 16);
 			Assert.True(!big._bold && big._height == 20);
+			Assert.Equal(escapes[0]._value, escapes[4]._value);
 			Assert.Equal(new[] { escapes[0]._value, escapes[1]._value }, fonts);
 			Assert.Equal(1, escapes[2]._value);
 			Assert.Equal(new Color32(255, 0, 0, 255), colors.Single());

@@ -105,13 +105,14 @@ void DrawGlyphs(int id, const Metric *metrics, unsigned char *buffer, int pitch,
 	if (!font)
 		return;
 	for (int g = 0, k = 0; g < font->count; ++k) {
-		int pen = offsets[k].x + 1, top = offsets[k].y + 1, end = g + offsets[k].range, advance = 0, height = 0;
+		int pen = offsets[k].x + 1, top = offsets[k].y + 1, end = g + offsets[k].range, advance = 0, span = 0, height = 0;
 		for (int i = g; i < end && i < font->count; ++i) {
+			span = advance + metrics[i].width;
 			advance += metrics[i].horizontalAdvance;
 			if (height < metrics[i].height)
 				height = metrics[i].height;
 		}
-		fill(buffer, pitch, rows, pen, top, advance, height, colors[0]);
+		fill(buffer, pitch, rows, pen, top, span, height, colors[0]);
 		for (; g < end && g < font->count; ++g) {
 			const Metric *m = &metrics[g];
 			if (m->width > 0 && m->height > 0) {

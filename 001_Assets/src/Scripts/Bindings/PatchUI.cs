@@ -1311,6 +1311,8 @@ public class PatchUI : MonoBehaviour
 	public void DragControl(Bounds2D capture, Vector2 newPos, Vector2 oldPos)
 	{
 		PatchBlock.Control c = capture._control;
+		if (!c.draggable)
+			return;
 		
 		if (!c.vertical) {
 			_uncappedValue += CameraDelta(newPos, oldPos, capture._depths.x).x / c._width;

@@ -158,7 +158,6 @@ public class PatchTextView : MonoBehaviour {
     if (!_inputting) return;
     if (_keyboard != null) {
       _keyboard.active = false;
-      _keyboard = null;
     }
   }
   void Update() {

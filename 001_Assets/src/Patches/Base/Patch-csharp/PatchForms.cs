@@ -261,9 +261,11 @@ public class PatchForms
 								case BoldTag:
 								case BoldTag0:
 									bold = font._bold;
-									goto case HeightTag;
+									goto case LeftTag;
 								case HeightTag:
 								case HeightTag0:
+									height = font._height;
+									goto case LeftTag;
 								case LeftTag:
 								case LeftTag0:
 								case CenterTag:
