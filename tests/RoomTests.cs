@@ -141,7 +141,7 @@ public class RoomTests
 	}
 
 	// Lobby and room dropped: the restored lobby gives the room's restore ticket; the member comes back with its new lobby token
-	// and is still reached under the id the others know it by.
+	// and is still reached under the id the others know it by. Lobby only dropped: no ticket for the room still held, which still works.
 	[Fact]
 	public void RestoreWithTheTicketOfTheRestoredLobby()
 	{
@@ -158,6 +158,14 @@ public class RoomTests
 			Assert.Equal("bob", bob.Room.GetMyRoomUser().GetId());
 			Assert.Equal(0, c[0].Room.Req_SendUser(User(c[0].Room, "bob"), Hello, Hello.Length));
 			Assert.True(bob.Got("Room.OnReceiveFromUser"));
+
+			c[0].Lobby.Disconnect();
+			Assert.True(h.Pump(() => { lock (h.State.Gate) return h.State.Restores.Count == 1; }));
+			byte[] ticket = Encoding.UTF8.GetBytes("alice-ticket");
+			Assert.Equal(0, c[0].Run("Ans_RestoreLobby", () => c[0].Xlo.GetLobbyManager().Req_RestoreLobbyTicket("alice", ticket, ticket.Length, h.Info(1), null, 0)));
+			Assert.Equal(0, c[0].RestoreTickets.GetCount());
+			Assert.Equal(0, c[0].Room.Req_SendRoom(Hello, Hello.Length));
+			Assert.True(bob.Got("Room.OnReceiveFromRoom"));
 		}
 	}
 

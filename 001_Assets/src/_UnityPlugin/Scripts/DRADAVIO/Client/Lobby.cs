@@ -2699,6 +2699,10 @@ namespace DRADAVIO.Client
         internal void RestoreMyRoomList(RoomList roomList)
         {
             roomList_ = roomList;
+            for (int i = 0; i < roomList_.GetCount(); ++i)
+            {
+                restoreRoomTicketList_.Remove(((Room)roomList_.At(i)).GetRoomId());
+            }
         }
 
 
