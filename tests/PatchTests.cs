@@ -111,6 +111,18 @@ public class PatchTests
 	}
 
 	[Fact]
+	public void ASpriteKeepsTheAtlasItsBlockStoredByName()
+	{
+		using (var scene = new PatchScene()) {
+			PatchWorker.singleton._atlases.Add(new PatchWorker.Atlas("icons", new Vector2(64, 64), new[] { new Rect(0, 0, 16, 16) }));
+			scene.block._atlasNames = new System.Collections.Generic.List<string> { "icons" };
+			var icon = scene.Add(new PatchBlock.Sprite(), "icon");
+			scene.Run();
+			Assert.Equal(1, icon._atlas);
+		}
+	}
+
+	[Fact]
 	public void PiecesUnderAControlTakeTheColourOfItsStateAndShowInTheirStates()
 	{
 		using (var scene = new PatchScene()) {

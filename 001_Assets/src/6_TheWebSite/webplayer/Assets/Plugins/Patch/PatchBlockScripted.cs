@@ -106,6 +106,7 @@ public class PatchBlock: PatchBehaviour {
             control._height = _height;
             control._pivot = _pivot;
             control._type = _type;
+            control._layout = _layout;
             control._state = _state;
             control._value = _value;
             control._thumb = _thumb;
@@ -203,6 +204,7 @@ public class PatchBlock: PatchBehaviour {
             sprite3._width = _width;
             sprite3._height = _height;
             sprite3._pivot = _pivot;
+            sprite3._fill = _fill;
             sprite3._cap = _cap;
             sprite3._gap = _gap;
             sprite3._atlas = _atlas;
@@ -260,6 +262,7 @@ public class PatchBlock: PatchBehaviour {
             sprite9._width = _width;
             sprite9._height = _height;
             sprite9._pivot = _pivot;
+            sprite9._fill = _fill;
             sprite9._edge = _edge;
             sprite9._bordersOnly = _bordersOnly;
             sprite9._atlas = _atlas;
@@ -345,6 +348,7 @@ public class PatchBlock: PatchBehaviour {
             text._width = _width;
             text._height = _height;
             text._pivot = _pivot;
+            text._fullWidth = _fullWidth;
             text._font = _font;
             text._align = _align;
             text._letterSpace = _letterSpace;
@@ -1034,7 +1038,7 @@ public class PatchBlock: PatchBehaviour {
                             bottom = Mathf.Max(layout - 1, 0);
                         }
                         int above;
-                        for (; layout > bottom; layout = above) {
+                        for (--layout; layout >= bottom && layout > 0; layout = above) {
                             above = layout - 1;
                             switch (layouts[above]._arrange) {
                               case Layout.Arrange.Horizontal: {
@@ -1049,6 +1053,7 @@ public class PatchBlock: PatchBehaviour {
                                 break; }
                             }
                         }
+                        layout = bottom;
                         group._layout = layout;
                         break; }
                     }
@@ -1269,7 +1274,7 @@ public class PatchBlock: PatchBehaviour {
 
     public int[] LocateAtlases (List<string> atlasNames) {
         if (_atlasNames.Count < atlasNames.Count) {
-            _atlasNames = atlasNames;
+            _atlasNames.AddRange(atlasNames.GetRange(_atlasNames.Count, atlasNames.Count - _atlasNames.Count));
         }
         int[] indices = new int[_atlasNames.Count];
         for (int i = 0; i < _atlasNames.Count; ++i) {
