@@ -45,7 +45,7 @@ class StringTokenizer
         if (index != -1)
         {
             retStr = sentence_.Substring(0, index);
-            sentence_ = sentence_.Substring(index + delim_.Length, sentence_.Length - (index + 1));
+            sentence_ = sentence_.Substring(index + delim_.Length, sentence_.Length - (index + delim_.Length));
         }
         else
         {
