@@ -237,7 +237,6 @@ public class Patch
                 vertices[startIndex + clippedSize++] = Vector3.zero;
                 vertices[startIndex + clippedSize++] = Vector3.zero;
                 vertices[startIndex + clippedSize++] = Vector3.zero;
-                _unchangedUV = true;
             }
 
             if ((clippedSize >> 2) % _fill > 0)
