@@ -597,10 +597,12 @@ public class PatchBehaviour : MonoBehaviour
 	{
 		Debug.Log(string.Format(format, args));
 		
+#if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJNI.PushLocalFrame(0);
 		AndroidJavaClass jc_android_util = new AndroidJavaClass("android.util.Log");
 		jc_android_util.CallStatic<int>("i", new object[]{"Unity", string.Format(format, args)});
 		AndroidJNI.PopLocalFrame(IntPtr.Zero);
+#endif
 	}
 	[System.Diagnostics.Conditional("PATCH_LOG")]
 	[System.Diagnostics.Conditional("DEVELOPMENT_BUILD")]
@@ -609,10 +611,12 @@ public class PatchBehaviour : MonoBehaviour
 	{
 		Debug.LogWarning(string.Format(format, args));
 		
+#if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJNI.PushLocalFrame(0);
 		AndroidJavaClass jc_android_util = new AndroidJavaClass("android.util.Log");
 		jc_android_util.CallStatic<int>("i", new object[]{"Unity", string.Format(format, args)});
 		AndroidJNI.PopLocalFrame(IntPtr.Zero);
+#endif
 	}
 	
 	[System.Diagnostics.Conditional("PATCH_LOG")]
