@@ -1122,7 +1122,7 @@ namespace XDR.Translator
             int length = 0;
             for (int i = 0; i < Message.Length; i++)
             {
-                length += Message[i].GetLength();
+                length += GetMessageLength(Message[i]);
             }
             return length;
         }
