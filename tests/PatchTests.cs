@@ -123,6 +123,26 @@ public class PatchTests
 	}
 
 	[Fact]
+	public void AFontFillingAFreedTextureKeepsTheTexturesAfterIt()
+	{
+		using (var scene = new PatchScene()) {
+			PatchWorker.Instantiate();
+			var worker = PatchBehaviour._worker;
+			int index = worker.FindFont(16, 0, false, "Tiny");
+			worker._fonts[index]._bitmapWidth = worker._fonts[index]._bitmapHeight = 20;
+			var font = worker.LoadFont(index);
+			System.Func<char, PatchFont.CharMap> put = c => { var map = font.MapChar(c); font.SortChar(map); map._count++; return map; };
+			put('a'); put('b');
+			var c1 = put('c');
+			font.RemoveTexture(0);
+			put('d'); put('e');
+			var f = put('f');
+			Assert.Equal(2, font._charAtlas._textures.Length);
+			Assert.False(f._texture == c1._texture && f._offset == c1._offset);
+		}
+	}
+
+	[Fact]
 	public void PiecesUnderAControlTakeTheColourOfItsStateAndShowInTheirStates()
 	{
 		using (var scene = new PatchScene()) {

@@ -286,9 +286,9 @@ public class PatchFont
       if(charMap._texture >= index)
         ++charMap._texture;
     }
-    for(i = 0;i < _bakedMaps.Count;++i) {
-      if((short)(_bakedAtlases[i] & 0xFFFF) < 0)
-        _bakedAtlases[i] = (0xFFFF | (_bakedMaps[i]._texture << FaceMax));
+    for(i = 0;i < _bakedAtlases.Count;++i) {
+      if((short)(_bakedAtlases[i] & 0xFFFF) < 0 && (_bakedAtlases[i] >> FaceMax) >= index)
+        _bakedAtlases[i] = (0xFFFF | (((_bakedAtlases[i] >> FaceMax) + 1) << FaceMax));
     }
   }
   public void  RemoveTexture(int texture)
@@ -370,9 +370,11 @@ public class PatchFont
     }
 
     PatchBehaviour._worker.AddAtlas(_charAtlas, _bitmapWidth, _bitmapHeight, colored ? 0 : PatchWorker.TextureFlags.Alpha);
-    Array.Resize<CharMap>(ref _charSorts, i + 1);
+    if(_charSorts.Length < i + 1)
+      Array.Resize<CharMap>(ref _charSorts, i + 1);
     _charSorts[i] = SortChar(CharMap.MakePool(), charMap);
-    Array.Resize<CharMap>(ref _charTypes, i + 1);
+    if(_charTypes.Length < i + 1)
+      Array.Resize<CharMap>(ref _charTypes, i + 1);
     _charTypes[i] = charMap;
     charMap._typing = null;
     charMap._texture = i;
@@ -604,8 +606,9 @@ public class PatchFont
             continue;
           }
           CharMap charNext = charMap._next;
-          charMap._previous._next = charNext;
-          charNext._previous = charMap._previous;
+          if(charNext == charMap._dummy)
+            charNext = charNext._next;
+          UnsortChar(charMap);
           _charMaps.Remove(charMap._character);
           charMap.Drop();
           charMap = charNext;
@@ -618,9 +621,13 @@ public class PatchFont
           _charSorts[i] = _charSorts[i + 1];
           _charTypes[i] = _charTypes[i + 1];
         }
-        Array.Resize<CharMap>(ref _charSorts, textureIndex);
-        Array.Resize<CharMap>(ref _charTypes, textureIndex);
+        Array.Resize<CharMap>(ref _charSorts, _charSorts.Length - 1);
+        Array.Resize<CharMap>(ref _charTypes, _charTypes.Length - 1);
         PatchBehaviour._worker.RemoveAtlas(_charAtlas, textureIndex);
+        foreach(CharMap map in _charMaps.Values) {
+          if(map._texture > textureIndex)
+            --map._texture;
+        }
       }
     }
   }
