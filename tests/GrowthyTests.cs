@@ -29,6 +29,7 @@ public class GrowthyTests
 		Assert.False(map.Remove(new KeyValuePair<string, string>("a", "9")));
 		Assert.True(map.Remove("a"));
 		Assert.False(map.Remove("a"));
+		Assert.False(map.Remove(new KeyValuePair<string, string>("a", "1")));
 		Assert.False(map.ContainsKey("a"));
 		Assert.Equal(2, map.Count);
 

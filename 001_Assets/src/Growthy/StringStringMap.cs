@@ -116,7 +116,8 @@ public class StringStringMap : IDisposable, IEnumerable, IDictionary<string, str
   }
 
   public bool Contains(KeyValuePair<string, string> item) {
-    if (this[item.Key] == item.Value) {
+    string value;
+    if (TryGetValue(item.Key, out value) && value == item.Value) {
       return true;
     } else {
       return false;
