@@ -366,8 +366,8 @@ public class PatchScrollView : MonoBehaviour {
 		_scroll = (Vector2)args._value;
 		_unchanged = false;
 		Vector2 size = _ui._childUIs[0]._extent - _ui._extent;
-		size.y = _ui._extent.y * 0.2f / size.y;
-		size.x = _ui._extent.x * 0.2f / size.x;
+		size.y = _ui._extent.y * 0.2f / Mathf.Abs(size.y);
+		size.x = _ui._extent.x * 0.2f / Mathf.Abs(size.x);
 		if (_scroll.y < -size.y || _scroll.y > 1 + size.y || _scroll.x < -size.x || _scroll.x > 1 + size.x || trans._ratio >= 1) {
 			trans.End(DeceleratingTransition);
 			trans._transition = -1;
