@@ -318,13 +318,13 @@ public class PatchTableView : MonoBehaviour {
 	/// </summary>
 	public void EnsureVisible(int row, int col) {
 		PatchScrollView scroll = _ui._scrollView;
-		float y = row * _rowHeight / (_blocks[0]._ui._extent.y - _ui._extent.y);
+		float y = (_headerHeight + row * _rowHeight) / (_blocks[0]._ui._extent.y - _ui._extent.y);
 		if (y < 0) y = 0;
 		if (scroll._scroll.y > y) {
 			scroll._scroll.y = y;
 			scroll._unchanged = false;
 		} else {
-			y = ((row + 1) * _rowHeight - _ui._extent.y) / (_blocks[0]._ui._extent.y - _ui._extent.y);
+			y = (_headerHeight + (row + 1) * _rowHeight - _ui._extent.y) / (_blocks[0]._ui._extent.y - _ui._extent.y);
 			if (y > 1) y = 1;
 			if (scroll._scroll.y < y) {
 				scroll._scroll.y = y;
