@@ -300,6 +300,8 @@ public class PatchTransition : MonoBehaviour
 			timeline._times = (float[])_times.Clone();
 			timeline._values = (Value[])_values.Clone();
 			timeline._segment = new int[2];
+			timeline._segmentTime = null;
+			timeline._segmentValue = null;
 			return timeline;
 		}
 	}
@@ -361,6 +363,9 @@ public class PatchTransition : MonoBehaviour
 			else
 				transit.Add(timeline);
 		}
+		for(int tr=0; tr < _ids.Count; tr++)
+			if(!_transitions.ContainsKey(tr))
+				_transitions[tr] = new List<Timeline>();
 	}
 
 	private void OnEnable()
@@ -928,8 +933,14 @@ public class PatchTransition : MonoBehaviour
 			{
 				Timeline timeline = timelines[i];
 
-				if(timeline._type == Type.Transition || timeline.Target(gameObject) != targetID)
+				if(timeline.Target(gameObject) != targetID)
 					continue;
+
+				if(timeline._type == Type.Transition)
+				{
+					changed = true;
+					continue;
+				}
 				
 				// From, To value
 				Value from = timeline.segmentValue[0];
