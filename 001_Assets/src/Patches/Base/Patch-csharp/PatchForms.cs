@@ -385,10 +385,10 @@ public class PatchForms
 		if (channels.Length > 1)
 		{
 			// floats from 0 to 1
-			return (int)(float.Parse(channels[0].Trim()) * 0xff) |
-				(int)(float.Parse(channels[1].Trim()) * 0xff) << 8 |
-				(int)(float.Parse(channels[2].Trim()) * 0xff) << 16 |
-				(int)(float.Parse(channels[3].Trim()) * 0xff) << 24;
+			return (int)(float.Parse(channels[0].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) |
+				(int)(float.Parse(channels[1].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) << 8 |
+				(int)(float.Parse(channels[2].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) << 16 |
+				(int)(float.Parse(channels[3].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) << 24;
 		}
 
 		// builtin colors
