@@ -164,11 +164,6 @@ public class PatchResources : MonoBehaviour
 					strings.Add(_localizedStrings[i]);
 					allLocales.Add(locale);
 				}
-
-				if (locale == requiredLocale)
-				{
-					break;
-				}
 			}
 		}
 
@@ -242,18 +237,25 @@ public class PatchResources : MonoBehaviour
 
 	public void UnlocalizeStrings(int index)
 	{
+		int j = 0;
 		for (int i = 0; i < _localizedStrings.Count; i++)
 		{
 			int stringIndex = _stringLocales[i] >> 16;
+			if (stringIndex == index)
+			{
+				continue;
+			}
+			int locale = _stringLocales[i] & 0xffff;
 			if (stringIndex > index)
 			{
-				int locale = _stringLocales[i] & 0xffff;
-				_stringLocales[i - 1] = (stringIndex - 1) << 16 | locale;
-				_localizedStrings[i - 1] = _localizedStrings[i];
+				stringIndex--;
 			}
+			_stringLocales[j] = stringIndex << 16 | locale;
+			_localizedStrings[j] = _localizedStrings[i];
+			j++;
 		}
 
-		_localizedStrings.RemoveAt(_localizedStrings.Count - 1);
-		_stringLocales.RemoveAt(_stringLocales.Count - 1);
+		_localizedStrings.RemoveRange(j, _localizedStrings.Count - j);
+		_stringLocales.RemoveRange(j, _stringLocales.Count - j);
 	}
 }
