@@ -988,9 +988,11 @@ public class PatchUI : MonoBehaviour
 	public static void UpdateAll()
 	{
 		if (_frameUpdated == Time.frameCount) {
-			for (int i = 0; i < _lateUpdated.Count; i++) {
-				PatchUI ui = _lateUpdated[i];
-				ui.UpdateUI();
+			PatchUI[] queued = _lateUpdated.ToArray();
+			for (int i = 0; i < queued.Length; i++) {
+				PatchUI ui = queued[i];
+				if (_lateUpdated.Contains(ui))
+					ui.UpdateUI();
 			}
 			return;
 		}
