@@ -127,7 +127,7 @@ namespace WELRIFEN
 				return true;
 			}
 
-			if (directPeer_.welrifenId_ != id)
+			if (directPeer_ == null || directPeer_.welrifenId_ != id)
 			{
 				return SendRoutingReqToHost(id, packet, context, flags);
 			}
