@@ -459,6 +459,10 @@ public class StringPatch{
 					if(letter._glyph != null){
 						letter._glyph.Drop();
 						letter._glyph = null;
+						PatchFont.CharMap lastMapped = letter._lastMapped;	// 将字符的映射计数减一
+						if(--lastMapped._count <= 0 && lastMapped._character == 0){
+							lastMapped.Drop();
+						}
 						letter._lastMapped = null;
 					}
 				}
