@@ -41,6 +41,10 @@ class ReceiveResultQueue_NoLock
 	*/
 	public void Enqueue(ReceiveResult r)
 	{
+		while ((wIndex_ == N - 1 ? 0 : wIndex_ + 1) == rIndex_)
+		{
+			System.Threading.Thread.Sleep(1);
+		}
 		array_[wIndex_] = r;
 		if (wIndex_ == N - 1)
 		{
