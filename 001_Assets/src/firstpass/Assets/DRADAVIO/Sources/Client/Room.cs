@@ -1024,12 +1024,15 @@ namespace DRADAVIO.Client
 				// リクエスト送信/返却チャンネル異常
 				// 退室成功したと見なす
 				ev.errorCode	= rpcErrorCode;
+				eventHandler_.QueueEvent(ev);
 				if(onLeaved_ != null)
 				{
 					// 退室結果
 					onLeaved_( this, onLeavedContext_ );
-					eventHandler_.QueueEvent(ev);
+					onLeaved_ = null;
 				}
+				LobbyManager lobbyManager = (LobbyManager)dradavio_.GetLobbyManager();
+				lobbyManager.RemoveOrphanRoom( this );
 			}
 		}
 
