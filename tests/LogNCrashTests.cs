@@ -115,6 +115,11 @@ public class LogNCrashTests : IDisposable
 		Assert.Equal("ERROR", Field(logs[2], "logLevel"));
 		var dump = Encoding.UTF8.GetString(Convert.FromBase64String(Field(logs[2], "DmpData")));
 		Assert.StartsWith("FormatException:The input string 'abc'", dump);
+
+		// never thrown, so no stack trace, and of a nested namespace
+		LogNCrash.SendWarn("not thrown", new IOException("disk full"));
+		dump = Encoding.UTF8.GetString(Convert.FromBase64String(Field(Received(4)[3], "DmpData")));
+		Assert.StartsWith("IOException:disk full", dump);
 	}
 
 	[Fact]

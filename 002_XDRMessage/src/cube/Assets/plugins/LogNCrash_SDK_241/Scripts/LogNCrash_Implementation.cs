@@ -306,12 +306,11 @@ namespace Toast.LogNCrash.Implementation
 		public void Info( string strMsg, System.Exception e ) {
 			System.Diagnostics.StackTrace sTrace = new System.Diagnostics.StackTrace(e,true);
 
-			string condition = e.GetType().ToString();
+			string condition = e.GetType().Name;
 			string message = e.Message.ToString();
 			string sTraceString = sTrace.ToString();
 			
-			condition = condition.Split('.')[1];
-			sTraceString = sTraceString.Split(' ')[4];
+			sTraceString = sTraceString.Split(' ').Length > 4 ? sTraceString.Split(' ')[4] : sTraceString;
 
 			string strTmp = condition + ":" + message;
 
@@ -327,12 +326,11 @@ namespace Toast.LogNCrash.Implementation
 		public void Debug( string strMsg, System.Exception e ) {
 			System.Diagnostics.StackTrace sTrace = new System.Diagnostics.StackTrace(e,true);
 
-			string condition = e.GetType().ToString();
+			string condition = e.GetType().Name;
 			string message = e.Message.ToString();
 			string sTraceString = sTrace.ToString();
 			
-			condition = condition.Split('.')[1];
-			sTraceString = sTraceString.Split(' ')[4];
+			sTraceString = sTraceString.Split(' ').Length > 4 ? sTraceString.Split(' ')[4] : sTraceString;
 
 			string strTmp = condition + ":" + message;
 
@@ -349,12 +347,11 @@ namespace Toast.LogNCrash.Implementation
 		public void Warn( string strMsg, System.Exception e ) {
 			System.Diagnostics.StackTrace sTrace = new System.Diagnostics.StackTrace(e,true);
 			
-			string condition = e.GetType().ToString();
+			string condition = e.GetType().Name;
 			string message = e.Message.ToString();
 			string sTraceString = sTrace.ToString();
 			
-			condition = condition.Split('.')[1];
-			sTraceString = sTraceString.Split(' ')[4];
+			sTraceString = sTraceString.Split(' ').Length > 4 ? sTraceString.Split(' ')[4] : sTraceString;
 			
 			string strTmp = condition + ":" + message;
 			
@@ -370,12 +367,11 @@ namespace Toast.LogNCrash.Implementation
 		public void Fatal( string strMsg, System.Exception e ) {
 			System.Diagnostics.StackTrace sTrace = new System.Diagnostics.StackTrace(e,true);
 			
-			string condition = e.GetType().ToString();
+			string condition = e.GetType().Name;
 			string message = e.Message.ToString();
 			string sTraceString = sTrace.ToString();
 			
-			condition = condition.Split('.')[1];
-			sTraceString = sTraceString.Split(' ')[4];
+			sTraceString = sTraceString.Split(' ').Length > 4 ? sTraceString.Split(' ')[4] : sTraceString;
 			
 			string strTmp = condition + ":" + message;
 			
@@ -391,12 +387,11 @@ namespace Toast.LogNCrash.Implementation
 		public void Error( string strMsg, System.Exception e ) {
 			System.Diagnostics.StackTrace sTrace = new System.Diagnostics.StackTrace(e,true);
 			
-			string condition = e.GetType().ToString();
+			string condition = e.GetType().Name;
 			string message = e.Message.ToString();
 			string sTraceString = sTrace.ToString();
 			
-			condition = condition.Split('.')[1];
-			sTraceString = sTraceString.Split(' ')[4];
+			sTraceString = sTraceString.Split(' ').Length > 4 ? sTraceString.Split(' ')[4] : sTraceString;
 			
 			string strTmp = condition + ":" + message;
 			
