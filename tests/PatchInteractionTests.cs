@@ -260,4 +260,51 @@ public class PatchInteractionTests
 			}
 		}
 	}
+
+	[Fact]
+	public void EnsureVisibleBringsTheLastRowUnderAHeaderIntoView()
+	{
+		using (var scene = new PatchInputScene()) {
+			var table = Table(scene);
+			table._headerHeight = 60;
+			table.Invalidate();
+			PlayerLoop.Frame();
+			table.EnsureVisible(9, 0);
+			PlayerLoop.Frame();
+			Assert.Equal(1f, table._ui._scrollView._scroll.y);
+			Assert.Equal(new[] { 7, 8, 9 }, Rows(table));
+		}
+	}
+
+	[Fact]
+	public void AFlingGlidesInATableNarrowerThanItsView()
+	{
+		using (var scene = new PatchInputScene()) {
+			var table = Table(scene);
+			table._colWidth = 100;
+			table.Invalidate();
+			PlayerLoop.Frame();
+			var scroll = table._ui._scrollView;
+			scene.Finger(PatchInputScene.Line(Up * -200, Up * -170, 3));
+			float released = scroll._scroll.y;
+			Frames(60);
+			Assert.InRange(scroll._scroll.y, released + 0.01f, 1);
+		}
+	}
+
+	[Fact]
+	public void ATransitionTimelineRunsTheNestedTransition()
+	{
+		using (var scene = new PatchInputScene()) {
+			scene.block.gameObject.AddComponent<PatchUI>();
+			var transition = scene.block.gameObject.AddComponent<PatchTransition>();
+			scene.Run();
+			transition.BeginTimeline("inner", PatchTransition.Type.Move).AddValue(0, Vector4.zero).AddValue(1, new Vector4(100, 0, 0, 0));
+			transition.Add("outer");
+			transition.AddTimeline(PatchTransition.Type.Transition, transition, 0, -1);
+			transition._ratio = 0.5f;
+			transition.UpdateTransition(-1);
+			Assert.Equal(50f, scene.block._transited._transform.m03);
+		}
+	}
 }

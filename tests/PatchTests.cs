@@ -254,4 +254,59 @@ public class PatchTests
 			Assert.Same(PatchWorker.singleton, PatchBehaviour._worker);
 		}
 	}
+
+	[Fact]
+	public void TilesMovedUnderAClipGetTheUVOfTheirNewClippedPart()
+	{
+		using (var scene = new PatchScene()) {
+			var clip = new GameObject("Clip");
+			clip.transform.SetParent(scene.root.transform);
+			var clipUI = clip.AddComponent<PatchUI>();
+			clipUI._extent = new Vector2(40, 40);
+			clipUI._clipChildren = true;
+			var block = scene.Block("Tiles", clip.transform, typeof(PatchUI));
+			scene.Add(new PatchBlock.Sprite { _fill = PatchBlock.Sprite.Fill.Tile, _width = 80, _height = 16 }, "tiled", 0, 0, block);
+			block.gameObject.SetActive(true);
+			scene.Run();
+			block.sprites.Invalidate("tiled", position: new Vector3(4, 0, 0));
+			PlayerLoop.Frame();
+			var mesh = scene.Meshes().Single();
+			int left = PatchScene.Quads(mesh).ToList().FindIndex(q => Box(q)[0] == -20);
+			Assert.Equal(.125f, mesh.uv.Skip(left * 4).Take(4).Min(v => v.x), 4);
+		}
+	}
+
+	[Fact]
+	public void QueuedPanelsAreAllUpdatedInTheFrame()
+	{
+		using (var scene = new PatchScene()) {
+			scene.Run();
+			PatchUI.UpdateAll();
+			var panels = Enumerable.Range(0, 3).Select(i => new GameObject("Panel " + i).AddComponent<PatchUI>()).ToList();
+			Assert.Equal(panels, PatchUI._lateUpdated);
+			PatchUI.UpdateAll();
+			Assert.Empty(PatchUI._lateUpdated);
+		}
+	}
+
+	[Fact]
+	public void ColourFloatsParseAlikeInEveryCulture()
+	{
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		using (var scene = new PatchScene()) {
+			PatchWorker.Instantiate();
+			PatchForms.Escape[] escapes;
+			var colors = new Color32[0];
+			System.Globalization.CultureInfo.CurrentCulture = comma;
+			try {
+				PatchForms.Parse("<c=1,0.5,0,1>D</c>", PatchBehaviour._worker._fonts[0], out escapes, ref colors, new System.Collections.Generic.List<int>());
+			} finally {
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(new Color32(255, 127, 0, 255), colors.Single());
+		}
+	}
 }
