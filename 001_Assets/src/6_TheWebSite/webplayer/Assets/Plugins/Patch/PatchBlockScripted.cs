@@ -512,21 +512,21 @@ public class PatchBlock: PatchBehaviour {
         foreach (Frame frame in _group) {
             switch (frame._type) {
               case Type.Sprite: {
-                int altas = ((Sprite) frame._piece)._atlas;
-                if (_atlases.IndexOf(altas) < 0) {
-                    _atlases.Add(altas);
+                int atlas = ((Sprite) frame._piece)._atlas;
+                if (_atlases.IndexOf(atlas) < 0) {
+                    _atlases.Add(atlas);
                 }
                 break; }
               case Type.Sprite3: {
-                int altas = ((Sprite3) frame._piece)._atlas;
-                if (_atlases.IndexOf(altas) < 0) {
-                    _atlases.Add(altas);
+                int atlas = ((Sprite3) frame._piece)._atlas;
+                if (_atlases.IndexOf(atlas) < 0) {
+                    _atlases.Add(atlas);
                 }
                 break; }
               case Type.Sprite9: {
-                int altas = ((Sprite9) frame._piece)._atlas;
-                if (_atlases.IndexOf(altas) < 0) {
-                    _atlases.Add(altas);
+                int atlas = ((Sprite9) frame._piece)._atlas;
+                if (_atlases.IndexOf(atlas) < 0) {
+                    _atlases.Add(atlas);
                 }
                 break; }
               case Type.Text: {
@@ -795,13 +795,13 @@ public class PatchBlock: PatchBehaviour {
                     Patch patch = sprite._patch;
                     patch._clip = _clip;
                     if (!sprite._unchanged) {
-                        PatchWorker.Atlas altas = _worker._atlases[sprite._atlas];
+                        PatchWorker.Atlas atlas = _worker._atlases[sprite._atlas];
                         Rect textureMap;
                         Vector4 clip = sprite._trim;
                         if (frame._transited != PatchTransition.Params._null && frame._transited._sprite != Vector3.zero) {
-                            textureMap = altas._maps[(int) frame._transited._sprite.z];
+                            textureMap = atlas._maps[(int) frame._transited._sprite.z];
                         } else {
-                            textureMap = altas._maps[sprite._map];
+                            textureMap = atlas._maps[sprite._map];
                         }
                         if (sprite._fill == Sprite.Fill.None || (sprite._width == 0 && sprite._height == 0)) {
                             sprite._width = textureMap.width;
@@ -813,7 +813,7 @@ public class PatchBlock: PatchBehaviour {
                             patch.UpdateFill(Mathf.Max((int) (sprite._width / textureMap.width + 0.999f), 1), Mathf.Max((int) (sprite._height / textureMap.height + 0.999f), 1));
                         }
                         patch.UpdateSize(Patch.GridCeil(sprite._width), Patch.GridCeil(sprite._height));
-                        patch.Update(altas, sprite._texture,
+                        patch.Update(atlas, sprite._texture,
                             textureMap.x + clip.x, textureMap.y + clip.y,
                             textureMap.width - clip.x - clip.z, textureMap.height - clip.y - clip.w, sprite._flip);
                         sprite._unchanged = true;
@@ -844,16 +844,16 @@ public class PatchBlock: PatchBehaviour {
                     }
                     patch.clip = _clip;
                     if (!sprite3._unchanged) {
-                        PatchWorker.Atlas altas = _worker._atlases[sprite3._atlas];
+                        PatchWorker.Atlas atlas = _worker._atlases[sprite3._atlas];
                         Rect textureMap;
                         Vector4 clip = sprite3._trim;
                         if (frame._transited != PatchTransition.Params._null && frame._transited._sprite != Vector3.zero) {
-                            textureMap = altas._maps[(int) frame._transited._sprite.z];
+                            textureMap = atlas._maps[(int) frame._transited._sprite.z];
                         } else {
-                            textureMap = altas._maps[sprite3._map];
+                            textureMap = atlas._maps[sprite3._map];
                         }
                         textureMap.Set(textureMap.x + clip.x, textureMap.y + clip.y, textureMap.width - clip.x - clip.z, textureMap.height - clip.y - clip.w);
-                        patch.Update(sprite3._width, sprite3._height, sprite3._pivot, sprite3._fill == Sprite.Fill.Tile, altas, sprite3._texture, textureMap, sprite3._flip);
+                        patch.Update(sprite3._width, sprite3._height, sprite3._pivot, sprite3._fill == Sprite.Fill.Tile, atlas, sprite3._texture, textureMap, sprite3._flip);
                         sprite3._unchanged = true;
                     } else {
                         patch.UpdateSize(sprite3._width, sprite3._height, sprite3._pivot);
@@ -886,16 +886,16 @@ public class PatchBlock: PatchBehaviour {
                     patch._bordersOnly = sprite9._bordersOnly;
                     patch.clip = _clip;
                     if (!sprite9._unchanged) {
-                        PatchWorker.Atlas altas = _worker._atlases[sprite9._atlas];
+                        PatchWorker.Atlas atlas = _worker._atlases[sprite9._atlas];
                         Rect textureMap;
                         Vector4 clip = sprite9._trim;
                         if (frame._transited != PatchTransition.Params._null && frame._transited._sprite != Vector3.zero) {
-                            textureMap = altas._maps[(int) frame._transited._sprite.z];
+                            textureMap = atlas._maps[(int) frame._transited._sprite.z];
                         } else {
-                            textureMap = altas._maps[sprite9._map];
+                            textureMap = atlas._maps[sprite9._map];
                         }
                         textureMap.Set(textureMap.x + clip.x, textureMap.y + clip.y, textureMap.width - clip.x - clip.z, textureMap.height - clip.y - clip.w);
-                        patch.Update(sprite9._width, sprite9._height, sprite9._pivot, sprite9._fill == Sprite.Fill.Tile, altas, sprite9._texture, textureMap, sprite9._flip);
+                        patch.Update(sprite9._width, sprite9._height, sprite9._pivot, sprite9._fill == Sprite.Fill.Tile, atlas, sprite9._texture, textureMap, sprite9._flip);
                         sprite9._unchanged = true;
                     } else {
                         patch.UpdateSize(sprite9._width, sprite9._height, sprite9._pivot);
