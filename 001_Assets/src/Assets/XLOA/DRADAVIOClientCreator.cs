@@ -7,11 +7,11 @@ namespace DRADAVIO.Client
     {
         public Creator() { }
 
-        private static IXLOClient dradavioClinet = new DRADAVIOClient();
+        private static IXLOClient dradavioClient = new DRADAVIOClient();
 
         public static IXLOClient GetIXLOClient()
         {
-            return dradavioClinet;
+            return dradavioClient;
         }
     }
 }
