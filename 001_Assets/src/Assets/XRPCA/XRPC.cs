@@ -9,7 +9,7 @@ namespace XRPC
         // 系统总管
         private Common.SingletonManager inst_;
 
-        public delegate IMessage RCPStubFunction(BinaryReader stream);
+        public delegate IMessage RPCStubFunction(BinaryReader stream);
 
         public XRPC(Common.SingletonManager inst)
         {
@@ -54,7 +54,7 @@ namespace XRPC
         }
 
         // RPC注册
-        public bool Register(IPeer peer, string funcName, RCPStubFunction rpcFunction, uint checksum, object context)
+        public bool Register(IPeer peer, string funcName, RPCStubFunction rpcFunction, uint checksum, object context)
         {
             if (peer == null || rpcFunction == null || funcName == null)
             {

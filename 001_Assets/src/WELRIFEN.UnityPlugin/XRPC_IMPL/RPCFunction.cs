@@ -1,14 +1,14 @@
 using System.IO;
-using RCPStubFunction = XRPC.XRPC.RCPStubFunction;
+using RPCStubFunction = XRPC.XRPC.RPCStubFunction;
 
 namespace XRPC
 {
     internal class RPCFunction
     {
-        RCPStubFunction funcptr_;
+        RPCStubFunction funcptr_;
 
         public uint checksum_;
-        public RPCFunction(RCPStubFunction funcptr, uint checksum)
+        public RPCFunction(RPCStubFunction funcptr, uint checksum)
         {
             funcptr_ = funcptr;
             checksum_ = checksum;
