@@ -278,7 +278,7 @@ namespace WELRIFEN
                 int bytesSent = client_.Send ( byteArray, (int)offset, (int)length, SocketFlags.None );
 
                 singletonInstance_.log_.DebugLog_WelrifenTcp("[TCPSocket.Send(" + bytesSent + "[" + length + "])] state(" + state_ + "), " + strLocalEndPoint_ + "<->" + strRemoteEndPoint_);
-                singletonInstance_.log_.DebugLog_WelrifenTcp_Pakcket ( byteArray, offset, (uint)bytesSent );
+                singletonInstance_.log_.DebugLog_WelrifenTcp_Packet ( byteArray, offset, (uint)bytesSent );
 
                 return (bytesSent == (int)length);
             }

@@ -66,7 +66,7 @@ namespace Common
             DebugLog("[WELRIFEN TCP] " + message);
         }
 
-        public void DebugLog_WelrifenTcp_Pakcket(byte[] packet, uint offset, uint length)
+        public void DebugLog_WelrifenTcp_Packet(byte[] packet, uint offset, uint length)
         {
             if (debugOutputLine_ == null && debugOutput_ == null)
                 return;

@@ -430,7 +430,7 @@ namespace WELRIFEN
                     + "<->"
                     + strRemoteEndPoint_);
 
-                singletonInstance_.log_.DebugLog_WelrifenTcp_Pakcket(byteArray, offset, (uint)sentBytes);
+                singletonInstance_.log_.DebugLog_WelrifenTcp_Packet(byteArray, offset, (uint)sentBytes);
 
                 return sentBytes == length;
             }
