@@ -26,7 +26,7 @@ public class LobbyListTests
 			h.Room(1, "open");
 			h.Room(2, "locked", "pw");
 			RoomRecord closed = h.Room(3, "closed");
-			closed.roomState = 0;
+			closed.roomState = (uint)ROOMSTATE.RS_CLOSE;
 			h.Room(4, "elsewhere", lobbyId: 2);
 
 			Assert.Equal(0, c.Call("Ans_GetTotalRoomInfoCount", l => l.Req_GetTotalRoomInfoCount(null)));

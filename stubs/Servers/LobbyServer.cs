@@ -252,10 +252,10 @@ namespace Servers
 		{
 			switch ((RoomInfoFilter)flag)
 			{
-				case RoomInfoFilter.RIF_OPEN: return r.roomState == 1 ? 1 : 0;
-				case RoomInfoFilter.RIF_CLOSE: return r.roomState == 0 ? 1 : 0;
-				case RoomInfoFilter.RIF_STANDBY: return r.gameState == 0 ? 1 : 0;
-				case RoomInfoFilter.RIF_RUNNING: return r.gameState == 1 ? 1 : 0;
+				case RoomInfoFilter.RIF_OPEN: return r.roomState == (uint)ROOMSTATE.RS_OPEN ? 1 : 0;
+				case RoomInfoFilter.RIF_CLOSE: return r.roomState == (uint)ROOMSTATE.RS_CLOSE ? 1 : 0;
+				case RoomInfoFilter.RIF_STANDBY: return r.gameState == (uint)GAMESTATE.GS_STANDBY ? 1 : 0;
+				case RoomInfoFilter.RIF_RUNNING: return r.gameState == (uint)GAMESTATE.GS_RUNNING ? 1 : 0;
 				case RoomInfoFilter.RIF_HASPASSWORD: return r.password.Length > 0 ? 1 : 0;
 				case RoomInfoFilter.RIF_NON_HASPASSWORD: return r.password.Length == 0 ? 1 : 0;
 				case RoomInfoFilter.RIF_AVAILABLETOJOIN: return r.Available ? 1 : 0;
@@ -442,7 +442,7 @@ namespace Servers
 			ans.errCode = CheckJoiner(c);
 			if (ans.errCode == 0 && room == null)
 				ans.errCode = ErrorCode.DRADAVIO_LE_CANNOT_FIND_ROOM;
-			else if (ans.errCode == 0 && room.roomState != 1)
+			else if (ans.errCode == 0 && room.roomState != (uint)ROOMSTATE.RS_OPEN)
 				ans.errCode = ErrorCode.DRADAVIO_LE_ROOM_CLOSE_STATE;
 			else if (ans.errCode == 0 && !room.Available)
 				ans.errCode = ErrorCode.DRADAVIO_LE_ROOM_IS_NOT_AVAILABLE;

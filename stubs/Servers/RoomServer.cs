@@ -79,7 +79,7 @@ namespace Servers
 				err = ErrorCode.DRADAVIO_RE_INVALID_USERTOKEN;
 			else if (room == null || room.lobbyId != user.lobbyId)
 				err = ErrorCode.DRADAVIO_RE_CANNOT_FIND_ROOM;
-			else if (room.roomState != 1)
+			else if (room.roomState != (uint)ROOMSTATE.RS_OPEN)
 				err = ErrorCode.DRADAVIO_RE_ROOM_CLOSE_STATE;
 			else if (room.password.Length > 0 && room.password != a.roomPassword)
 				err = ErrorCode.DRADAVIO_RE_INVALID_ROOMPASSWORD;

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DRADAVIO.Client;
 
 namespace Servers
 {
@@ -34,7 +35,7 @@ namespace Servers
 		public string title = "";
 		public string password = "";
 		public uint maxUsers;
-		public uint roomState = 1;
+		public uint roomState = (uint)ROOMSTATE.RS_OPEN;
 		public uint gameState;
 		public int creationTime;
 		public string welrifenAddr = "";
@@ -43,7 +44,7 @@ namespace Servers
 		public uint CurUsers => (uint)members.Count;
 		public uint CurMales => (uint)members.Count(m => m.gender == ServerState.Male);
 		public uint CurFemales => (uint)members.Count(m => m.gender == ServerState.Female);
-		public bool Available => roomState == 1 && CurUsers < maxUsers;
+		public bool Available => roomState == (uint)ROOMSTATE.RS_OPEN && CurUsers < maxUsers;
 	}
 
 	// What a dropped user (not one who left) gets back with a restore: the lobby and the rooms still holding it.
