@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DRADAVIO.Client;
 
 namespace Servers
 {
@@ -71,12 +72,12 @@ namespace Servers
 					bool ok;
 					switch (modes[i])
 					{
-						case 1: ok = a > v; break;
-						case 2: ok = a >= v; break;
-						case 3: ok = a == v; break;
-						case 4: ok = a <= v; break;
-						case 5: ok = a < v; break;
-						case 6: ok = a != v; break;
+						case (byte)RoomInfoComparison.RIC_GREATER: ok = a > v; break;
+						case (byte)RoomInfoComparison.RIC_GREATER_AND_EQUAL: ok = a >= v; break;
+						case (byte)RoomInfoComparison.RIC_EQUAL: ok = a == v; break;
+						case (byte)RoomInfoComparison.RIC_LESS_AND_EQUAL: ok = a <= v; break;
+						case (byte)RoomInfoComparison.RIC_LESS: ok = a < v; break;
+						case (byte)RoomInfoComparison.RIC_NOT_EQUAL: ok = a != v; break;
 						default: ok = true; break;
 					}
 					if (!ok)
