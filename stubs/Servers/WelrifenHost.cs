@@ -18,7 +18,7 @@ namespace Servers
 	{
 		internal const uint HostId = 1;
 		private const byte FlagInternal = 0x01;
-		private const byte FlagSecure = 0x02;
+		internal const byte FlagSecure = 0x02;
 
 		private protected delegate XRPC.IMessage Handler(Connection c, XRPC.IMessage args);
 
@@ -254,7 +254,7 @@ namespace Servers
 		internal void SendUserFrame(byte[] payload)
 		{
 			if (crypto_ != null)
-				SendFrame(crypto_.Encrypt(payload), 0x02);
+				SendFrame(crypto_.Encrypt(payload), WelrifenHost.FlagSecure);
 			else
 				SendFrame(payload, 0);
 		}
