@@ -51,13 +51,13 @@ namespace DRADAVIO.Client
 
             switch (eventMsg.id >> 16)
             {
-                case 0x01:
+                case EventID.EVTID_LOBBYMANAGER >> 16:
                     lobbyManagerDispatcher_.Dispatch(eventMsg);
                     break;
-                case 0x02:
+                case EventID.EVTID_LOBBY >> 16:
                     lobbyDispatcher_.Dispatch(eventMsg);
                     break;
-                case 0x03:
+                case EventID.EVTID_ROOM >> 16:
                     roomDispatcher_.Dispatch(eventMsg);
                     break;
                 default:
