@@ -85,7 +85,7 @@ namespace Servers
 				return ErrorCode.DRADAVIO_LE_LOBBYID_MISMATCH;
 			if (MembersHere.Count() >= lobby_.maxUsers)
 				return ErrorCode.DRADAVIO_LE_NO_AVAILABLE_USERSLOT;
-			return 0;
+			return ErrorCode.DRADAVIO_SUCCESS;
 		}
 
 		private LobbyMember Enter(Connection c, LobbyMember member)
@@ -102,7 +102,7 @@ namespace Servers
 		{
 			AnsArg_XL_JoinLobbyAnonymous_1 ans = new AnsArg_XL_JoinLobbyAnonymous_1();
 			ans.errCode = CheckLobby(a.lobbyId);
-			if (ans.errCode == 0)
+			if (ans.errCode == ErrorCode.DRADAVIO_SUCCESS)
 			{
 				LobbyMember member = Enter(c, new LobbyMember { usn = state_.NewAnonymousUsn(), anonymous = true });
 				ans.lobbyId = lobby_.lobbyId;
@@ -116,19 +116,19 @@ namespace Servers
 		private XRPC.IMessage Join(Connection c, uint lobbyId, AccountSettings account, List<byte> ticket, string password, bool restore)
 		{
 			int err = CheckLobby(lobbyId);
-			if (err == 0 && account == null)
+			if (err == ErrorCode.DRADAVIO_SUCCESS && account == null)
 				err = ErrorCode.DRADAVIO_LE_INVALID_USER_ID;
-			else if (err == 0 && ticket != null && !ticket.SequenceEqual(Encoding.UTF8.GetBytes(account.ticket)))
+			else if (err == ErrorCode.DRADAVIO_SUCCESS && ticket != null && !ticket.SequenceEqual(Encoding.UTF8.GetBytes(account.ticket)))
 				err = ErrorCode.DRADAVIO_LE_INVALID_TICKET;
-			else if (err == 0 && password != null && password != account.password)
+			else if (err == ErrorCode.DRADAVIO_SUCCESS && password != null && password != account.password)
 				err = ErrorCode.DRADAVIO_LE_UNAUTHORIZED;
-			else if (err == 0 && state_.Members.Any(m => m.usn == account.usn))
+			else if (err == ErrorCode.DRADAVIO_SUCCESS && state_.Members.Any(m => m.usn == account.usn))
 				err = ErrorCode.DRADAVIO_LE_USER_ALREADY_EXIST;
-			else if (err == 0 && restore && !state_.Restores.Any(r => r.usn == account.usn && r.lobbyId == lobbyId))
+			else if (err == ErrorCode.DRADAVIO_SUCCESS && restore && !state_.Restores.Any(r => r.usn == account.usn && r.lobbyId == lobbyId))
 				err = ErrorCode.DRADAVIO_LE_CANNOT_FIND_USER;
 
 			LobbyMember member = null;
-			if (err == 0)
+			if (err == ErrorCode.DRADAVIO_SUCCESS)
 			{
 				member = Enter(c, new LobbyMember { usn = account.usn, userId = account.userId, nick = account.nick, age = account.age,
 					gender = account.gender, avatarId = account.avatarId, birthdate = account.birthdate });
@@ -432,7 +432,7 @@ namespace Servers
 				return ErrorCode.DRADAVIO_LE_CANNOT_FIND_USER;
 			if (member.anonymous)
 				return ErrorCode.DRADAVIO_LE_ANONYMOUS_JOINROOM;
-			return 0;
+			return ErrorCode.DRADAVIO_SUCCESS;
 		}
 
 		private XRPC.IMessage TicketToJoinRoom(Connection c, ReqArg_XL_RequestRoomServerToJoinRoom_1 a)
@@ -440,13 +440,13 @@ namespace Servers
 			AnsArg_XL_RequestRoomServerToJoinRoom_1 ans = new AnsArg_XL_RequestRoomServerToJoinRoom_1();
 			RoomRecord room = RoomsHere.FirstOrDefault(r => r.roomNo == a.roomNo);
 			ans.errCode = CheckJoiner(c);
-			if (ans.errCode == 0 && room == null)
+			if (ans.errCode == ErrorCode.DRADAVIO_SUCCESS && room == null)
 				ans.errCode = ErrorCode.DRADAVIO_LE_CANNOT_FIND_ROOM;
-			else if (ans.errCode == 0 && room.roomState != (uint)ROOMSTATE.RS_OPEN)
+			else if (ans.errCode == ErrorCode.DRADAVIO_SUCCESS && room.roomState != (uint)ROOMSTATE.RS_OPEN)
 				ans.errCode = ErrorCode.DRADAVIO_LE_ROOM_CLOSE_STATE;
-			else if (ans.errCode == 0 && !room.Available)
+			else if (ans.errCode == ErrorCode.DRADAVIO_SUCCESS && !room.Available)
 				ans.errCode = ErrorCode.DRADAVIO_LE_ROOM_IS_NOT_AVAILABLE;
-			if (ans.errCode == 0)
+			if (ans.errCode == ErrorCode.DRADAVIO_SUCCESS)
 			{
 				ans.roomId = room.roomId;
 				ans.roomServerWelrifenAddr = room.welrifenAddr;
@@ -460,7 +460,7 @@ namespace Servers
 		{
 			AnsArg_XL_RequestRoomServerToJoinRoomRandomly_1 ans = new AnsArg_XL_RequestRoomServerToJoinRoomRandomly_1();
 			ans.errCode = CheckJoiner(c);
-			if (ans.errCode != 0)
+			if (ans.errCode != ErrorCode.DRADAVIO_SUCCESS)
 				return ans;
 			List<RoomRecord> rooms = RoomsHere.Where(ListView<RoomRecord>.Filters(flags, modes, values, RoomAttribute)).Where(r => r.Available && r.password.Length == 0).ToList();
 			rooms.Sort(RoomSort((uint)(matchMaking ? RoomInfoSort.RIS_MATCH_QUALITY : RoomInfoSort.RIS_ROOMNO_ASCEND)));

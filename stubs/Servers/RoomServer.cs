@@ -36,7 +36,7 @@ namespace Servers
 			On<ReqArg_XR_CreateRoom_1>("XR_CreateRoom_1", CreateRoom);
 			On<ReqArg_XR_JoinRoom_1>("XR_JoinRoom_1", JoinRoom);
 			On<ReqArg_XR_RestoreSession_1>("XR_RestoreSession_1", Restore);
-			On<ReqArg_XR_LeaveRoom_1>("XR_LeaveRoom_1", (c, a) => new AnsArg_XR_LeaveRoom_1 { errCode = Remove(Of(c), null) ? 0 : ErrorCode.DRADAVIO_RE_CANNOT_FIND_USER });
+			On<ReqArg_XR_LeaveRoom_1>("XR_LeaveRoom_1", (c, a) => new AnsArg_XR_LeaveRoom_1 { errCode = Remove(Of(c), null) ? ErrorCode.DRADAVIO_SUCCESS : ErrorCode.DRADAVIO_RE_CANNOT_FIND_USER });
 			On<ReqArg_XR_Send_1>("XR_Send_1", SendToRoom);
 			On<ReqArg_XR_SetRoomProperty_1>("XR_SetRoomProperty_1", SetProperty);
 			On<ReqArg_XR_SetRoomPassword_1>("XR_SetRoomPassword_1", SetPassword);
@@ -74,7 +74,7 @@ namespace Servers
 		{
 			LobbyMember user = state_.Members.FirstOrDefault(m => m.token.SequenceEqual(a.lobbyUserToken));
 			RoomRecord room = state_.Rooms.FirstOrDefault(r => r.roomId == a.roomId && r.welrifenAddr == Address);
-			int err = 0;
+			int err = ErrorCode.DRADAVIO_SUCCESS;
 			if (user == null)
 				err = ErrorCode.DRADAVIO_RE_INVALID_USERTOKEN;
 			else if (room == null || room.lobbyId != user.lobbyId)
@@ -85,7 +85,7 @@ namespace Servers
 				err = ErrorCode.DRADAVIO_RE_INVALID_ROOMPASSWORD;
 			else if (room.CurUsers >= room.maxUsers)
 				err = ErrorCode.DRADAVIO_RE_NO_AVAILABLE_USERSLOT;
-			if (err != 0)
+			if (err != ErrorCode.DRADAVIO_SUCCESS)
 				return new AnsArg_XR_JoinRoom_1 { errCode = err };
 
 			Member member = new Member { user = user, room = room, connection = c, welrifenId = c.Id };
