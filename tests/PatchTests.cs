@@ -194,7 +194,7 @@ public class PatchTests
 		using (var scene = new PatchScene()) {
 			var draw = scene.Add(new PatchBlock.Draw { _text = "Hi", _fillColor = Color.yellow }, "score");
 			var mesh = scene.Run().Single();
-			var texture = (Texture2D)draw._atlas._textures[0];
+			var texture = draw._atlas._textures[0];
 			Assert.Equal(1, mesh.vertexCount / 4);
 			Assert.Equal(new Vector2(texture.width, texture.height), draw._atlas._size);
 			Assert.Equal(new Vector2(texture.width - 1, texture.height - 1), new Vector2(draw._width, draw._height));

@@ -170,7 +170,7 @@ namespace Servers
 			join.welrifenHostId = HostId;
 			join.welrifenYourId = c.Id;
 			if (!TakesSessions)
-				join.errorCode = unchecked((uint)WELRIFEN.ErrorCode.XPNSE_SESSION_JOIN_REJECTED);
+				join.errorCode = (uint)WELRIFEN.ErrorCode.XPNSE_SESSION_JOIN_REJECTED;
 			WELRIFENMemory memory = new WELRIFENMemory(AnsJoinSession.GetHeaderSize());
 			join.Save(memory);
 			c.SendUserFrame(memory.GetByteArray());

@@ -33,6 +33,6 @@ internal class RequestItem
     if (timer_ == null)
       return;
     timer_.Change(-1, -1);
-    timer_ = (System.Threading.Timer) null;
+    timer_ = null;
   }
 }
