@@ -302,11 +302,11 @@ public class PatchTests
 			var colors = new Color32[0];
 			System.Globalization.CultureInfo.CurrentCulture = comma;
 			try {
-				PatchForms.Parse("<c=1,0.5,0,1>D</c>", PatchBehaviour._worker._fonts[0], out escapes, ref colors, new System.Collections.Generic.List<int>());
+				PatchForms.Parse("<c=1,0.5,0,1>D</c><c=0,0,1>E</c>", PatchBehaviour._worker._fonts[0], out escapes, ref colors, new System.Collections.Generic.List<int>());
 			} finally {
 				System.Globalization.CultureInfo.CurrentCulture = culture;
 			}
-			Assert.Equal(new Color32(255, 127, 0, 255), colors.Single());
+			Assert.Equal(new[] { new Color32(255, 127, 0, 255), new Color32(0, 0, 255, 255) }, colors);
 		}
 	}
 }

@@ -384,7 +384,8 @@ public class PatchForms
 
 		if (channels.Length > 1)
 		{
-			// floats from 0 to 1
+			// floats from 0 to 1; a channel left out is full, as in hex
+			channels = (param + ",1,1").Split(new char[] { ',' });
 			return (int)(float.Parse(channels[0].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) |
 				(int)(float.Parse(channels[1].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) << 8 |
 				(int)(float.Parse(channels[2].Trim(), System.Globalization.CultureInfo.InvariantCulture) * 0xff) << 16 |
