@@ -164,6 +164,17 @@ public class PatchTests
 			Assert.Equal(new Color32(255, 255, 255, 255), mark._frame._patched._colors[0]);
 			Assert.Equal(new float[] { -16, 16, -8, 8 }, Box(PatchScene.Quads(mesh).Last()));
 			Assert.Equal(4, mesh.colors32.Count(c => c.g == 200));
+
+			scene.block.gameObject.AddComponent<PatchUI>();
+			var fade = scene.block.gameObject.AddComponent<PatchTransition>();
+			var group = scene.block._groups[0];
+			fade.Begin("fade", new Color(1, 1, 1, 0.5f), 0.1f, 2, 2, group, group._frames.IndexOf(button._frame));
+			for (int i = 0; i < 12; ++i) {
+				scene.block.controls.Invalidate("button", state: i % 2 == 0 ? State.Background : State.Highlighted);
+				PlayerLoop.Frame();
+			}
+			Assert.Equal(new Color32(255, 255, 255, 255), button._frame._color);
+			Assert.Equal(new Color32(255, 200, 0, 128), face._frame._patched._colors[0]);
 		}
 	}
 

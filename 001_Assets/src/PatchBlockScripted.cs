@@ -743,7 +743,6 @@ public class PatchBlock: PatchBehaviour {
                                 controlFrame._transform = baseFrame._transform * Matrix4x4.TRS(controlPos, Quaternion.Euler(controlFrame._rotation), controlFrame._scale);
                                 if (controlFrame._transited != PatchTransition.Params._null) {
                                     controlFrame._transform *= controlFrame._transited._transform;
-                                    MultiplyColor32(ref controlFrame._color, controlFrame._transited._colors[0]);
                                 }
                             } else {
                                 controlFrame._transform = _nullTransform;
@@ -757,6 +756,7 @@ public class PatchBlock: PatchBehaviour {
                     } else {
                         hue = baseFrame._color;
                     }
+                    MultiplyColor32(ref hue, controlFrame._transited._colors[0]);
                     baseFrame = controlFrame;
                 } else {
                     hue = baseFrame._color;
