@@ -97,6 +97,7 @@ public class PatchTests
 		using (var scene = new PatchScene()) {
 			var wrapped = scene.Add(new PatchBlock.Text { _text = "one two three four five six", _width = 100, _wordWrap = true, _lineLimit = 2 }, "wrapped");
 			var cut = scene.Add(new PatchBlock.Text { _text = "one two three four five six", _width = 100 }, "cut", 0, 50);
+			var lines = scene.Add(new PatchBlock.Text { _text = "one\ntwo" }, "lines", 0, -50);
 			scene.Run();
 
 			Assert.Equal(2, wrapped._patch._lineCount);
@@ -107,6 +108,7 @@ public class PatchTests
 			Assert.Equal(3, cut._patch._lineCount);
 			Assert.Equal("ee four fiv", Text(cut._patch, 1));
 			Assert.Equal("one two thr", Text(cut._patch, 0));
+			Assert.Equal(new[] { "one", "two" }, new[] { Text(lines._patch, 0), Text(lines._patch, 1) });
 		}
 	}
 

@@ -164,7 +164,6 @@ public class StringPatch{
 	}
 	// 将字符串格式化和将表情格式化，添加表情；定义字符的顶点、纹理坐标
 	void Update(string formed, Escape[] escapes, float lineWidth, float lineHeight, int lineLimit, Options options){
-		bool hasLineWidth = lineWidth != 0f;
 		int orderStyleCount = 0;	// 样式出现的次数
 		bool hasWord = false, hasNextLine = false;
 		Line curLine = _lines[0];
@@ -276,7 +275,7 @@ public class StringPatch{
 				case '\r':	// 判断是否为回车
 					break;
 				case '\n':	// 判断是否为换行
-					if(hasLineWidth && !hasNextLine){
+					if(!hasNextLine){
 						hasNextLine = EllipsisLine(ref i, lineLimit);
 						if(!hasNextLine){	// 将下一行设置一个新行
 							if(curLine._count > 0){
